@@ -27,15 +27,15 @@ namespace valdaria
             {
                 switch (Type)
                 {
-                    case BearType.LOST:
+                    case BearType.LOST_BEAR:
                         return false;
                     case BearType.BABY:
                         return false;
                     case BearType.SKELETON:
                         return false;
-                    case BearType.STUBBORN:
+                    case BearType.TURNING_HEAD:
                         return false;
-                    case BearType.LOST_STARVING:
+                    case BearType.LOST_BEAR_STARVING:
                         return false;
                 }
                 return true;
@@ -47,7 +47,7 @@ namespace valdaria
         {
             get
             {
-                if (Type == BearType.STUBBORN)
+                if (Type == BearType.TURNING_HEAD)
                 {
                     float t = Spawner.Get.LevelTime - SpawnTime;
                     // The head alternates every 0.8333 s after spawn, so t = 1.0 gives tick 1
@@ -94,7 +94,7 @@ namespace valdaria
 
             if (State == SpawnableState.SPAWN_IN || State == SpawnableState.VISIBLE)
             {
-                if (Type == BearType.STARVING || Type == BearType.LOST_STARVING)
+                if (Type == BearType.STARVING || Type == BearType.LOST_BEAR_STARVING)
                 {
                     // Starving bears need two feeds; the first only changes the head and tells the
                     // score, and the second starts eating.
@@ -110,7 +110,7 @@ namespace valdaria
                     }
                     return true;
                 }
-                else if (Type == BearType.STUBBORN && TurningHeadStatus)
+                else if (Type == BearType.TURNING_HEAD && TurningHeadStatus)
                 {
                     return false;
                 }
@@ -152,7 +152,7 @@ namespace valdaria
                 }
                 if (Type == BearType.BABY && !mini_pill)
                     return true;
-                if (Type == BearType.STUBBORN && TurningHeadStatus)
+                if (Type == BearType.TURNING_HEAD && TurningHeadStatus)
                     return true;
             }
             return false;
@@ -244,7 +244,7 @@ namespace valdaria
                 OnScreenDuration = Globals.SPEEDY_BEAR_ON_SCREEN_TIME[(int)(Game1.Get.Save.CurGame.Difficulty)];
                 return;
             }
-            if (_type == BearType.STUBBORN)
+            if (_type == BearType.TURNING_HEAD)
             {
                 OnScreenDuration = 5;
                 return;
@@ -331,13 +331,13 @@ namespace valdaria
                         return BearHead.NORMAL;
                     case BearType.SPEEDY:
                         return BearHead.SPEEDY;
-                    case BearType.STUBBORN:
+                    case BearType.TURNING_HEAD:
                         if(!TurningHeadStatus)
                             return BearHead.NORMAL;
                         return BearHead.TURNING;
-                    case BearType.LOST:
+                    case BearType.LOST_BEAR:
                         return BearHead.LOST;
-                    case BearType.LOST_STARVING:
+                    case BearType.LOST_BEAR_STARVING:
                         if (_nb_feed == 0)
                             return BearHead.LOST_STARVING;
                         return BearHead.NORMAL;
@@ -396,11 +396,11 @@ namespace valdaria
                 ds.DrawCenteredRotated(sb, p - new Vector2(0, ds.Height * 0.5f), 0.0f, c);
 
                 int zid, offy;
-                if (Type == BearType.LOST || Type==BearType.LOST_STARVING)
+                if (Type == BearType.LOST_BEAR || Type==BearType.LOST_BEAR_STARVING)
                 {
                     zid = (int)LostBearZone;
                     offy = 15;
-                    if (Type == BearType.LOST_STARVING)
+                    if (Type == BearType.LOST_BEAR_STARVING)
                     {
                         // Starving lost bears use the map sprite four slots after the one for
                         // their zone, drawn 20 px lower instead of 15.

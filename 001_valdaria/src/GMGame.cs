@@ -208,11 +208,11 @@ namespace valdaria
 						Bear sol_bear = _sol_spawnable[i] as Bear;
 						if (sol_bear != null)
 						{
-							if (sol_bear.Type == BearType.BEAR_MUJ)
+							if (sol_bear.Type == BearType.TURNING_HEAD)
 							{
 								sol_bear.SpawnTime += delta_time;
 							}
-							else if (sol_bear.Type == BearType.BEAR_COWBOY || sol_bear.Type == BearType.BEAR_TOPHAT)
+							else if (sol_bear.Type == BearType.LOST_BEAR || sol_bear.Type == BearType.LOST_BEAR_STARVING)
 							{
 								sol_bear.SpawnTime += delta_time;
 								// Cycles the preview's zone once per second through the four
@@ -332,7 +332,7 @@ namespace valdaria
 					_eol.FindItemById("m_OnlineRank").Visible = _level_lost;
 					_eol.GlobalXMessage = _level_lost ? "eol_rankings" : "";
 
-					_eol.Open(UICallback, EBGFX.EBGFX_BACKGROUND_BLACK);
+					_eol.Open(UICallback, EBGFX.FADE);
 					_eol.DrawCallback = _EOLDrawCallback;
 				}
 
@@ -464,7 +464,7 @@ namespace valdaria
 					for (int j = 0; j < spawnables.Count; ++j)
 					{
 						Bear b = spawnables[j] as Bear;
-						if (b != null && b.Type == BearType.BEAR_SLAP)
+						if (b != null && b.Type == BearType.SKELETON)
 						{
 							b.UnactivateHold();
 						}
@@ -626,7 +626,7 @@ namespace valdaria
 							
 							// The ending text depends on difficulty: Normal gets its own text, and
 							// every other difficulty gets the hard text.
-							_eog.SetVariable("m_EndGame", fgGame.Get.GetString(Game1.Get.Save.CurGame.Difficulty == Difficulty.DIFF_NORMAL ? "EOGNormal" : "EOGHard"));
+							_eog.SetVariable("m_EndGame", fgGame.Get.GetString(Game1.Get.Save.CurGame.Difficulty == Difficulty.NORMAL ? "EOGNormal" : "EOGHard"));
 							_eog.Open(UICallback);
 						}
 						else
@@ -637,7 +637,7 @@ namespace valdaria
 						}
 					}
 					break;
-				case "options": _options.Open(EBGFX.EBGFX_BACKGROUND_BLACK); break;
+				case "options": _options.Open(EBGFX.FADE); break;
 
 				default: return false;
 			}
@@ -659,7 +659,7 @@ namespace valdaria
 			_sol.FindItemById("Tutorial").Color = fgInterface.Get.TextHighlightColor2;
 
 			_sol.SetVariable("m_TopText", fgGame.Get.GetString("SOLTop" + slevel));
-			_sol.FindItemById("m_TopText").EFont = EFont.LARGE_FONT_INVERTED;
+			_sol.FindItemById("m_TopText").EFont = EFont.Large;
 
 			_CheckTrialSOL();
 
@@ -670,27 +670,27 @@ namespace valdaria
 
 			if (level == 13)
 			{
-				_sol_spawnable[0] = new Troll(TrollType.TROLL_DRINK);
-				_sol_spawnable[1] = new Troll(TrollType.TROLL_WHITE);
-				_sol_spawnable[2] = new Troll(TrollType.TROLL_TRUCKER_HAT);
-				_sol_spawnable[3] = new Troll(TrollType.TROLL_ROCKER);
-				_sol_spawnable[4] = new Troll(TrollType.TROLL_HUMPTY);
+				_sol_spawnable[0] = new Troll(TrollType.DISGUISE);
+				_sol_spawnable[1] = new Troll(TrollType.KING);
+				_sol_spawnable[2] = new Troll(TrollType.NORMAL);
+				_sol_spawnable[3] = new Troll(TrollType.ANGRY);
+				_sol_spawnable[4] = new Troll(TrollType.ANGRY_ARMORED);
 			}
 			else if(level == 14)
 			{
-				_sol_spawnable[0] = new Bear(BearType.BEAR_NORMAL);
-				_sol_spawnable[1] = new Bear(BearType.BEAR_COWBOY);
-				_sol_spawnable[2] = new Bear(BearType.BEAR_SLAP);
-				_sol_spawnable[3] = new Bear(BearType.BEAR_HOLD);
-				_sol_spawnable[4] = new Bear(BearType.BEAR_MUJ);
+				_sol_spawnable[0] = new Bear(BearType.NORMAL);
+				_sol_spawnable[1] = new Bear(BearType.LOST_BEAR);
+				_sol_spawnable[2] = new Bear(BearType.SKELETON);
+				_sol_spawnable[3] = new Bear(BearType.STARVING);
+				_sol_spawnable[4] = new Bear(BearType.TURNING_HEAD);
 			}
 			else if (level == 15)
 			{
-				_sol_spawnable[0] = new Bear(BearType.BEAR_HOLD);
-				_sol_spawnable[1] = new Troll(TrollType.TROLL_WHITE);
-				_sol_spawnable[2] = new Troll(TrollType.TROLL_ROCKER);
-				_sol_spawnable[3] = new Bear(BearType.BEAR_MINI);
-				_sol_spawnable[4] = new Bear(BearType.BEAR_NONSENSE);
+				_sol_spawnable[0] = new Bear(BearType.STARVING);
+				_sol_spawnable[1] = new Troll(TrollType.KING);
+				_sol_spawnable[2] = new Troll(TrollType.ANGRY);
+				_sol_spawnable[3] = new Bear(BearType.SPEEDY);
+				_sol_spawnable[4] = new Bear(BearType.BABY);
 			}
 			else
 			{
@@ -701,21 +701,21 @@ namespace valdaria
 					case 0:
 					case 1:
 						{
-							b = new Bear(); b.SetType(BearType.BEAR_NORMAL);
-							t = new Troll(); t.SetType(TrollType.TROLL_TRUCKER_HAT); 
+							b = new Bear(); b.SetType(BearType.NORMAL);
+							t = new Troll(); t.SetType(TrollType.NORMAL); 
 							break;
 						}
-					case 2: b = new Bear(); b.SetType(BearType.BEAR_HOLD); break;
-					case 3: t = new Troll(); t.SetType(TrollType.TROLL_ROCKER); break;
-					case 4: b = new Bear(); b.SetType(BearType.BEAR_MINI); break;
-					case 5: t = new Troll(); t.SetType(TrollType.TROLL_DRINK); break;
-					case 6: b = new Bear(); b.SetType(BearType.BEAR_MUJ); break;
-					case 7: b = new Bear(); b.SetType(BearType.BEAR_NONSENSE); break;
-					case 8: t = new Troll(); t.SetType(TrollType.TROLL_HUMPTY); break;
-					case 9: b = new Bear(); b.SetType(BearType.BEAR_COWBOY); break;
-					case 10: t = new Troll(); t.SetType(TrollType.TROLL_WHITE); break;
-					case 11: b = new Bear(); b.SetType(BearType.BEAR_SLAP); break;
-					case 12: b = new Bear(); b.SetType(BearType.BEAR_TOPHAT); break;
+					case 2: b = new Bear(); b.SetType(BearType.STARVING); break;
+					case 3: t = new Troll(); t.SetType(TrollType.ANGRY); break;
+					case 4: b = new Bear(); b.SetType(BearType.SPEEDY); break;
+					case 5: t = new Troll(); t.SetType(TrollType.DISGUISE); break;
+					case 6: b = new Bear(); b.SetType(BearType.TURNING_HEAD); break;
+					case 7: b = new Bear(); b.SetType(BearType.BABY); break;
+					case 8: t = new Troll(); t.SetType(TrollType.ANGRY_ARMORED); break;
+					case 9: b = new Bear(); b.SetType(BearType.LOST_BEAR); break;
+					case 10: t = new Troll(); t.SetType(TrollType.KING); break;
+					case 11: b = new Bear(); b.SetType(BearType.SKELETON); break;
+					case 12: b = new Bear(); b.SetType(BearType.LOST_BEAR_STARVING); break;
 				}
 
 				// With two preview spawnables the level title stays. With one, its name replaces
@@ -732,13 +732,13 @@ namespace valdaria
 					if (_sol_spawnable[0] != null)
 					{
 						_sol.SetVariable("m_TopText", _sol_spawnable[0].Name);
-						_sol.FindItemById("m_TopText").EFont = EFont.SMALL_FONT;
+						_sol.FindItemById("m_TopText").EFont = EFont.Small;
 					}
 				}
 			}
 
 			_sol.DrawCallback = _SOLDrawCallback;
-			_sol.Open(UICallback, EBGFX.EBGFX_BACKGROUND_BLACK);
+			_sol.Open(UICallback, EBGFX.FADE);
 		}
 
 		private void _DrawSpawnableOnPaper(Spawnable s, SpriteBatch sb, Vector2 p, Color c)
@@ -764,14 +764,14 @@ namespace valdaria
 					// two sit 150 px either side, and five use fixed scattered offsets.
 					if (_sol_spawnable[1] == null)
 					{
-						_DrawSpawnableOnPaper(_sol_spawnable[0], sb, txt.Pos + pos, new Color(255, 255, 255, alpha));
+						_DrawSpawnableOnPaper(_sol_spawnable[0], sb, txt.Pos + pos, new Color(255, 255, 255, (int)alpha));
 					}
 					else if (_sol_spawnable[2] == null)
 					{
 						Vector2 dp = new Vector2(150f, 0f);
 
-						_DrawSpawnableOnPaper(_sol_spawnable[0], sb, txt.Pos + pos - dp, new Color(255, 255, 255, alpha));
-						_DrawSpawnableOnPaper(_sol_spawnable[1], sb, txt.Pos + pos + dp, new Color(255, 255, 255, alpha));
+						_DrawSpawnableOnPaper(_sol_spawnable[0], sb, txt.Pos + pos - dp, new Color(255, 255, 255, (int)alpha));
+						_DrawSpawnableOnPaper(_sol_spawnable[1], sb, txt.Pos + pos + dp, new Color(255, 255, 255, (int)alpha));
 					}
 					else
 					{
@@ -779,7 +779,7 @@ namespace valdaria
 						
 						for (int i = 0; i < _sol_spawnable.Length; ++i)
 						{
-							_DrawSpawnableOnPaper(_sol_spawnable[i], sb, txt.Pos + pos + dp[i], new Color(255, 255, 255, alpha));
+							_DrawSpawnableOnPaper(_sol_spawnable[i], sb, txt.Pos + pos + dp[i], new Color(255, 255, 255, (int)alpha));
 						}
 					}
 				}
@@ -791,7 +791,7 @@ namespace valdaria
 			var txt = md.FindItemById("m_Grade");
 			if (txt != null && txt.GetAlpha() != 0)
 			{
-				_grade_sprites[(int)_eol_grade].DrawCenteredRotated(sb, pos + txt.Pos, 0f, new Color(255, 255, 255, alpha));
+				_grade_sprites[(int)_eol_grade].DrawCenteredRotated(sb, pos + txt.Pos, 0f, new Color(255, 255, 255, (int)alpha));
 			}
 		}
 

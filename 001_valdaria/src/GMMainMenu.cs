@@ -396,7 +396,7 @@ namespace valdaria
                     // are zero.
                     _tutorial_on = (Game1.Get.Save.BestScore[0].CumulatedLevelSave.Score == 0 && Game1.Get.Save.BestScore[1].CumulatedLevelSave.Score == 0);
                     _NewGameSetVariables();
-                    _new_game.Open(NewGameCallback, EBGFX.Darken);
+                    _new_game.Open(NewGameCallback, EBGFX.FADE);
                     _new_game.SetLeftRightMsg("DiffOption", true);
                     _new_game.SetLeftRightMsg("TutoOption", true);
                     _new_game.SetFocusedButton("play");
@@ -411,7 +411,7 @@ namespace valdaria
                     Game1.Get.ExitGame();
                     break;
                 case "options":
-                    _options.Open(EBGFX.Darken);
+                    _options.Open(EBGFX.FADE);
                     break;
                 case "back":
                     sender.Close();
@@ -447,7 +447,7 @@ namespace valdaria
                 case "diffL":
                 case "diffR":
                     // Only Normal and Hard alternate. Any other value becomes Normal.
-                    _difficulty = _difficulty == Difficulty.Normal ? Difficulty.Hard : Difficulty.Normal;
+                    _difficulty = _difficulty == Difficulty.NORMAL ? Difficulty.HARD : Difficulty.NORMAL;
                     _NewGameSetVariables();
                     break;
                 case "back":
@@ -545,16 +545,16 @@ namespace valdaria
             base.LoadContent();
 
             Bear b = new Bear();
-            b.SetType(BearType.Evil);
+            b.SetType(BearType.NORMAL);
             _list.Add(b);
 
             Troll t = new Troll();
-            t.SetType(TrollType.Sleeping);
+            t.SetType(TrollType.NORMAL);
             _list.Add(t);
 
-            for (int i = 0; i < (int)BearType.Total; i++)
+            for (int i = 0; i < (int)BearType.COUNT; i++)
             {
-                if (i != (int)BearType.Evil)
+                if (i != (int)BearType.NORMAL)
                 {
                     Bear other_bear = new Bear();
                     other_bear.SetType((BearType)i);
@@ -562,9 +562,9 @@ namespace valdaria
                 }
             }
 
-            for (int i = 0; i < (int)TrollType.Total; i++)
+            for (int i = 0; i < (int)TrollType.COUNT; i++)
             {
-                if (i != (int)TrollType.Sleeping)
+                if (i != (int)TrollType.NORMAL)
                 {
                     Troll other_troll = new Troll();
                     other_troll.SetType((TrollType)i);

@@ -312,7 +312,7 @@ namespace valdaria
 				_cur_level.Score = 0;
 			}
 
-			ShowAnimText(t, add, add > 0 ? EAnimTextType.BONUS_SLAP : EAnimTextType.MALUS_SLAP);
+			ShowAnimText(t, add, add > 0 ? EAnimTextType.SLAP_TROLL : EAnimTextType.BAD_SLAP);
 		}
 
 		public void IncTrollsNotSlapped(TrollType tt)
@@ -375,7 +375,7 @@ namespace valdaria
 			sb.End();
 
 			// Maps level time to 0..2π radians for the clock face.
-			float level_clock = fgMath.LerpClamp(Spawner.Get.LevelTime, 0, Globals.LevelLength, 0, fgMath.PIf * 2);
+			float level_clock = fgMath.LerpClamp(Spawner.Get.LevelTime, 0, Globals.LevelLength, 0, fgMath.PI * 2);
 
 			fgDraw.Get.Begin2D(PrimitiveType.TriangleList, this._texture);
 
@@ -385,8 +385,8 @@ namespace valdaria
 			// cut at the current angle.
 			for (c = 0; c < 8; c++)
 			{
-				start_angle = c * fgMath.PIf * 2 / 8.0f;
-				end_angle = start_angle + fgMath.PIf * 2 * 0.5f / 8.0f + fgMath.PIf * 2 * 0.5f / 8.0f;
+				start_angle = c * fgMath.PI * 2 / 8.0f;
+				end_angle = start_angle + fgMath.PI * 2 * 0.5f / 8.0f + fgMath.PI * 2 * 0.5f / 8.0f;
 
 				if (level_clock > start_angle)
 				{
@@ -404,7 +404,7 @@ namespace valdaria
 			fgDraw.Get.End2D();
 
 			sb.Begin();
-			this._clock_needle.DrawCenteredRotated(sb, this.ClockPosScreen, level_clock - fgMath.PIf, Color.White);
+			this._clock_needle.DrawCenteredRotated(sb, this.ClockPosScreen, level_clock - fgMath.PI, Color.White);
 
 			// Feeding pots anim
 			for (c = 0; c < 4; c++)
@@ -442,19 +442,19 @@ namespace valdaria
 			StringBuilder sb_txt = fgGame.Get.StringBuilder;
 			sb_txt.Length = 0;
 			sb_txt.ConcatFormat("{0}", score_total);
-			fgDebug.Get.DrawText(ScorePos, sb_txt, Color.White, TextAlignment.LEFT, fgInterface.Get.FontMedium);
+			fgDebug.Get.DrawText(ScorePos, sb_txt, Color.White, TextAlignment.Left, fgInterface.Get.FontMedium);
 			
-			fgDebug.Get.DrawText(LevelPos, _level_text, Color.White, TextAlignment.CENTER, fgInterface.Get.FontMedium);
+			fgDebug.Get.DrawText(LevelPos, _level_text, Color.White, TextAlignment.Center, fgInterface.Get.FontMedium);
 
 			sb_txt.Length = 0;
 			// The denominators 3 and 10 match the limits that make a session unresumable.
 			sb_txt.ConcatFormat("{0}/{1}", trolls_scores, 3);
-			fgDebug.Get.DrawText(TrollsScorePos, sb_txt, fgInterface.Get.TextHighlightColor2, TextAlignment.CENTER,
+			fgDebug.Get.DrawText(TrollsScorePos, sb_txt, fgInterface.Get.TextHighlightColor2, TextAlignment.Center,
 				_TimeToSize(_troll_anim_time), fgInterface.Get.FontSmall);
 
 			sb_txt.Length = 0;
 			sb_txt.ConcatFormat("{0}/{1}", bears_scores, 10);
-			fgDebug.Get.DrawText(BearsScorePos, sb_txt, fgInterface.Get.TextHighlightColor2, TextAlignment.CENTER,
+			fgDebug.Get.DrawText(BearsScorePos, sb_txt, fgInterface.Get.TextHighlightColor2, TextAlignment.Center,
 				_TimeToSize(_bear_anim_time), fgInterface.Get.FontSmall);
 		}
 		

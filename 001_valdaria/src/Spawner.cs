@@ -365,7 +365,7 @@ namespace valdaria
         // create lost bears spawn (don't need to go trough the check of free ZONE, don't taking any LOCATION)
         for (int i = 0; i < List.Count; ++i) {
           var b = List [i] as Bear;
-          if (b != null && (b.Type == BearType.BEAR_LOST || b.Type == BearType.BEAR_LOST2)) {
+          if (b != null && (b.Type == BearType.LOST_BEAR || b.Type == BearType.LOST_BEAR_STARVING)) {
             var initial_zone = b.Zone;
             ListZone [(int)initial_zone].Remove (b);
             var new_zone = initial_zone;

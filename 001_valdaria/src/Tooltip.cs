@@ -32,7 +32,7 @@ namespace valdaria
 		public static fgDrawSprite Background;
 		public fgDrawSprite[] AddSprites;
 		
-		TextAlignment TextAlignment = TextAlignment.CENTER;
+		TextAlignment TextAlignment = TextAlignment.Center;
 
 		//***************************************
 		//* accessors
@@ -68,9 +68,9 @@ namespace valdaria
 
 			// Alignment is always centered here; the ta argument is stored but not passed to the
 			// text.
-			Text = new fgMenuText(db_id, p, TextAlignment.CENTER);
+			Text = new fgMenuText(db_id, p, TextAlignment.Center);
 			Text.GenerateText(null, false);
-			Text.EFont = EFont.MEDIUM;
+			Text.EFont = EFont.Medium;
 		}
 
 		//------------------------------------------------------------------
@@ -116,7 +116,7 @@ namespace valdaria
 
 				// The text is offset right by IconSpacing so it clears the icon drawn at the left
 				// of the background.
-				Text.Draw(null, sb, new Vector2(IconSpacing, 0), _color.A);
+				Text.Draw(null, sb, new Vector2(IconSpacing, 0), _color.A, 0f, 1f);
 
                 if (AddSprites != null)
                 {
@@ -135,7 +135,7 @@ namespace valdaria
 			if (cur_time >= this.StartTime && cur_time <= this.EndTime && this.Button != Buttons.BigButton)
 			{
 				fgDebug.Get.DrawText(this.Pos - new Vector2(Background.Width * 0.5f - this.IconSpacing, 0),
-					fgMenuX360Button.ButtonToText(this.Button), this._color, TextAlignment.CENTER,
+					fgMenuX360Button.ButtonToText(this.Button), this._color, TextAlignment.Center,
 					fgInterface.Get.FontButtons);
 			}
 		}

@@ -11,7 +11,7 @@ namespace valdaria
     /// </summary>
     public class Troll : Eater
     {
-        private TrollType   _type = TrollType.NORMAL;
+        private TrollType   _type = TrollType.ANGRY;
         private int         _nb_slapped=0;
 
         #region -> Properties
@@ -21,7 +21,7 @@ namespace valdaria
             {
                 switch (Type)
                 {
-                    case TrollType.ARMORED: 
+                    case TrollType.ANGRY_ARMORED: 
                         return false;
                     case TrollType.KING:
                         return false;
@@ -49,9 +49,9 @@ namespace valdaria
             _type = tt;
             if(tt==TrollType.KING)
                 OnScreenDuration = 1.5f*Globals.SLAPS(tt);
-            else if (tt == TrollType.ARMORED)
+            else if (tt == TrollType.ANGRY_ARMORED)
                 OnScreenDuration = 1.5f * Globals.SLAPS(tt);
-            else if (tt == TrollType.NORMAL)
+            else if (tt == TrollType.ANGRY)
                 OnScreenDuration = 1.5f/1.2f;
         }
 
@@ -79,10 +79,10 @@ namespace valdaria
             int slap_type = 0;
             switch (Type)
             {
-                case TrollType.NORMAL:
+                case TrollType.ANGRY:
                     slap_type = 0;
                     break;
-                case TrollType.ARMORED:
+                case TrollType.ANGRY_ARMORED:
                     slap_type = 1;
                     break;
                 case TrollType.KING:
@@ -110,7 +110,7 @@ namespace valdaria
         {
             if (State == SpawnableState.SPAWN_IN || State == SpawnableState.VISIBLE)
             {
-                if (Type == TrollType.ARMORED)
+                if (Type == TrollType.ANGRY_ARMORED)
                 {
                     ++_nb_slapped;
                     // Only reaching exactly the slap count finishes the troll; the spawn-state
@@ -174,17 +174,17 @@ namespace valdaria
             {
                 switch (Type)
                 {
-                    case TrollType.NORMAL:
+                    case TrollType.ANGRY:
                         if (!SlappedHead)
                             return TrollHead.ANGRY;
                         else
                             return TrollHead.SLAP_ANGRY;
-                    case TrollType.ARMORED:
+                    case TrollType.ANGRY_ARMORED:
                         if (!SlappedHead)
                             return TrollHead.ANGRY_ARMORED;
                         else
                             return TrollHead.SLAP_ANGRY_ARMORED;
-                    case TrollType.DISGUISED:
+                    case TrollType.DISGUISE:
                         if (!SlappedHead)
                             return TrollHead.DISGUISE;
                         else
@@ -194,7 +194,7 @@ namespace valdaria
                             return TrollHead.KING;
                         else
                             return TrollHead.SLAP_KING;
-                    case TrollType.SCARED:
+                    case TrollType.NORMAL:
                         if (!SlappedHead)
                             return TrollHead.NORMAL;
                         else

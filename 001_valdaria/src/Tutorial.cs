@@ -37,14 +37,14 @@ namespace valdaria
 
 			// Start times are in level seconds and line up with the spawn times set in
 			// _PopulateSpawner.
-			_tooltips.Add(new Tooltip(new Vector2(547, 360), "Tuto1", 0.7f, 4.5f, new fgDrawSprite(tex_tooltip, new Rectangle(0, 128, 82, 63)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(786, 200), "Tuto2", 3.7f, 1, new fgDrawSprite(tex_tooltip, new Rectangle(0, 192, 134, 63)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(370, 380), "Tuto3", 5.7f, 1, new fgDrawSprite(tex_tooltip, new Rectangle(0, 256, 134, 63)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(400, 200), "Tuto4", 7.5f, 2, new fgDrawSprite(tex_tooltip, new Rectangle(0, 320, 182, 64)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(400, 300), "Tuto5", 9.5f, 5, new fgDrawSprite(tex_tooltip, new Rectangle(0, 384, 64, 64)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(400,265), "Tuto6", 14.5f, 2, (fgDrawSprite)null, TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(400, 400), "Tuto7", 15.5f, 2, new fgDrawSprite(tex_tooltip, new Rectangle(192, 128, 64, 64)), TextAlignment.CENTER));
-			_tooltips.Add(new Tooltip(new Vector2(547, 360), "Tuto8", 17.5f, 6, Buttons.BigButton /* BigButton means 'no button display' */, TextAlignment.CENTER));
+			_tooltips.Add(new Tooltip(new Vector2(547, 360), "Tuto1", 0.7f, 4.5f, new fgDrawSprite(tex_tooltip, new Rectangle(0, 128, 82, 63)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(786, 200), "Tuto2", 3.7f, 1, new fgDrawSprite(tex_tooltip, new Rectangle(0, 192, 134, 63)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(370, 380), "Tuto3", 5.7f, 1, new fgDrawSprite(tex_tooltip, new Rectangle(0, 256, 134, 63)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(400, 200), "Tuto4", 7.5f, 2, new fgDrawSprite(tex_tooltip, new Rectangle(0, 320, 182, 64)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(400, 300), "Tuto5", 9.5f, 5, new fgDrawSprite(tex_tooltip, new Rectangle(0, 384, 64, 64)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(400,265), "Tuto6", 14.5f, 2, (fgDrawSprite)null, TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(400, 400), "Tuto7", 15.5f, 2, new fgDrawSprite(tex_tooltip, new Rectangle(192, 128, 64, 64)), TextAlignment.Center));
+			_tooltips.Add(new Tooltip(new Vector2(547, 360), "Tuto8", 17.5f, 6, Buttons.BigButton /* BigButton means 'no button display' */, TextAlignment.Center));
 
 		}
 
@@ -54,7 +54,7 @@ namespace valdaria
 		}
 
 		/// <summary>
-		/// A bear is created unless bt is NONE; only then is tt used.
+		/// A bear is created unless bt is COUNT; only then is tt used.
 		/// </summary>
 		void _AddAnimal(BearType bt, TrollType tt, Zone zone, int location, float spawn_time)
 		{
@@ -62,7 +62,7 @@ namespace valdaria
 
 			Spawnable a = null;
 
-			if (bt != BearType.NONE)
+			if (bt != BearType.COUNT)
 			{
 				Bear b = new Bear();
 				b.SetType(bt);
@@ -93,16 +93,16 @@ namespace valdaria
 			// animals added below.
 			Spawner.Get.Clear();
 
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.NORTH, 0, 4);
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.WEST, 0, 6);
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.SOUTH, 0, 8);
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.EAST, 1, 9);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.NORTH, 0, 4);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.WEST, 0, 6);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.SOUTH, 0, 8);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.EAST, 1, 9);
 
-			_AddAnimal(BearType.NONE, TrollType.TROLL1, Zone.NORTH, 1, 12);
-			_AddAnimal(BearType.NONE, TrollType.TROLL1, Zone.SOUTH, 2, 16);
+			_AddAnimal(BearType.COUNT, TrollType.NORMAL, Zone.NORTH, 1, 12);
+			_AddAnimal(BearType.COUNT, TrollType.NORMAL, Zone.SOUTH, 2, 16);
 
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.EAST, 2, 21);
-			_AddAnimal(BearType.NORMAL, TrollType.GOOD1, Zone.NORTH, 0, 23);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.EAST, 2, 21);
+			_AddAnimal(BearType.NORMAL, TrollType.NORMAL, Zone.NORTH, 0, 23);
 		}
 
 		public override void Update(float delta_time)

@@ -25,11 +25,11 @@ namespace valdaria
 
             // The two checks are independent. If both fire in one frame, the page moves down and
             // then back up.
-            if (fgInput.Get.IsDirectionPressed(fgInput.EDir.RIGHT, fgInput.EPadItem.RIGHT_SHOULDER))
+            if (fgInput.Get.IsDirectionPressed(fgInput.EDir.RIGHT, fgInput.EPadItem.RStick))
             {
                 _rankings.UICallback(null, "pagedown");
             }
-            if (fgInput.Get.IsDirectionPressed(fgInput.EDir.LEFT, fgInput.EPadItem.RIGHT_SHOULDER))
+            if (fgInput.Get.IsDirectionPressed(fgInput.EDir.LEFT, fgInput.EPadItem.RStick))
             {
                 _rankings.UICallback(null, "pageup");
             }

@@ -183,10 +183,11 @@ namespace velralix
         public override void PostDraw(float delta_time)
         {
             base.PostDraw(delta_time);
+            DebugDraw();
         }
 
         /// <summary>
-        /// Must be called by the game each frame; it does nothing while menus are disabled. Text
+        /// Called each frame from PostDraw; it does nothing while menus are disabled. Text
         /// helpers begin and end their own SpriteBatch, so call this outside any open batch.
         /// </summary>
         public void DebugDraw()

@@ -39,6 +39,11 @@ public class fgInput : fgLib
 
     private int _last_scroll_wheel;
     private int _cur_scroll_wheel;
+
+    private KeyboardState _previous_keyboard_state;
+    private KeyboardState _keyboard_state;
+    private MouseState _previous_mouse_state;
+    private MouseState _mouse_state;
     #endregion
     #region properties
     public GamePadState PadState
@@ -175,6 +180,11 @@ public class fgInput : fgLib
         // between Update calls.
         _last_scroll_wheel = _cur_scroll_wheel;
         _cur_scroll_wheel = Mouse.GetState().ScrollWheelValue;
+
+        _previous_keyboard_state = _keyboard_state;
+        _keyboard_state = Keyboard.GetState();
+        _previous_mouse_state = _mouse_state;
+        _mouse_state = Mouse.GetState();
 
         for (int cur_player = 0; cur_player < NB_PLAYERS; cur_player++)
 		{
@@ -362,19 +372,29 @@ public class fgInput : fgLib
         RightButton,
     }
 
+    static ButtonState _GetMouseButton(MouseState ms, EMouseButton mb)
+    {
+        switch (mb)
+        {
+            case EMouseButton.LeftButton: return ms.LeftButton;
+            case EMouseButton.MiddleButton: return ms.MiddleButton;
+            default: return ms.RightButton;
+        }
+    }
+
     public bool IsMouseButtonPressed(EMouseButton mb)
     {
-        return false;
+        return _GetMouseButton(_previous_mouse_state, mb) == ButtonState.Released && _GetMouseButton(_mouse_state, mb) == ButtonState.Pressed;
     }
 
     public bool IsMouseButtonReleased(EMouseButton mb)
     {
-        return false;
+        return _GetMouseButton(_previous_mouse_state, mb) == ButtonState.Pressed && _GetMouseButton(_mouse_state, mb) == ButtonState.Released;
     }
 
     public bool IsMouseButtonDown(EMouseButton mb)
     {
-        return false;
+        return _GetMouseButton(_mouse_state, mb) == ButtonState.Pressed;
     }
 
     #endregion
@@ -382,17 +402,17 @@ public class fgInput : fgLib
     #region Keyboard
     public bool IsKeyPressed(Keys k)
     {
-        return false;
+        return _previous_keyboard_state.IsKeyUp(k) && _keyboard_state.IsKeyDown(k);
     }
 
     public bool IsKeyReleased(Keys k)
     {
-        return false;
+        return _previous_keyboard_state.IsKeyDown(k) && _keyboard_state.IsKeyUp(k);
     }
 
     public bool IsKeyDown(Keys k)
     {
-        return false;
+        return _keyboard_state.IsKeyDown(k);
     }
     #endregion
 }

@@ -265,25 +265,25 @@ namespace velralix
         {
             // The Pressed checks accept pad directions and arrow keys; the IsDown checks below
             // read only fgInput directions.
-            return fgInput.Get.IsDirectionPressed(fgInput.EDir.UP, fgInput.EPadItem.BOTH)
+            return fgInput.Get.IsDirectionPressed(fgInput.EDir.UP, fgInput.EPadItem.LStick | fgInput.EPadItem.DPad)
                 || fgInput.Get.IsKeyPressed(Keys.Up);
         }
 
         public static bool DownIsPressed()
         {
-            return fgInput.Get.IsDirectionPressed(fgInput.EDir.DOWN, fgInput.EPadItem.BOTH)
+            return fgInput.Get.IsDirectionPressed(fgInput.EDir.DOWN, fgInput.EPadItem.LStick | fgInput.EPadItem.DPad)
                 || fgInput.Get.IsKeyPressed(Keys.Down);
         }
 
         public static bool LeftIsPressed()
         {
-            return fgInput.Get.IsDirectionPressed(fgInput.EDir.LEFT, fgInput.EPadItem.BOTH)
+            return fgInput.Get.IsDirectionPressed(fgInput.EDir.LEFT, fgInput.EPadItem.LStick | fgInput.EPadItem.DPad)
                 || fgInput.Get.IsKeyPressed(Keys.Left);
         }
 
         public static bool RightIsPressed()
         {
-            return fgInput.Get.IsDirectionPressed(fgInput.EDir.RIGHT, fgInput.EPadItem.BOTH)
+            return fgInput.Get.IsDirectionPressed(fgInput.EDir.RIGHT, fgInput.EPadItem.LStick | fgInput.EPadItem.DPad)
                 || fgInput.Get.IsKeyPressed(Keys.Right);
         }
 
