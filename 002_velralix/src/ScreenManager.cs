@@ -174,9 +174,10 @@ namespace velralix
         {
             screen.ScreenManager = this;
             screen.IsExiting = false;
+            // in the stack before it loads, so the dialogs it opens while loading go above it
+            _screens.Add(screen);
             if (_initialized)
                 screen.LoadContent();
-            _screens.Add(screen);
         }
 
         public void RemoveScreen(GameScreen screen)
