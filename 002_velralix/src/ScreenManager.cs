@@ -129,7 +129,8 @@ namespace velralix
 
         protected override void UnloadContent()
         {
-            foreach (GameScreen screen in _screens)
+            // a mode that unloads closes its dialogs, which leave the stack
+            foreach (GameScreen screen in _screens.ToArray())
                 screen.UnloadContent();
         }
 

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Audio;
+using Microsoft.Xna.Framework.Input;
+using valdaria;
+using velralix;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace tests
+{
+    /// <summary>
+    /// Runs the real Game1 frame by frame under the virtual display, with its saves in a
+    /// temporary folder, and plays it through the keyboard pad as a player would.
+    /// </summary>
+    public sealed class Play : IDisposable
+    {
+        static readonly FieldInfo _accumulated = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        static List<Keys> _keys { get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); } }
+
+        public readonly Game1 Game;
+        public readonly string SaveDir;
+
+        /// <summary>
+        /// Starts the game on the save folder given (a new one when null) and plays it to the
+        /// main menu.
+        /// </summary>
+        public Play(string save_dir = null)
+        {
+            SaveDir = save_dir ?? Path.Combine(Path.GetTempPath(), "valdaria-tests-" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", SaveDir);
+            // a disposed game shuts MonoGame's sound down; the next one starts it again
+            FieldInfo sound_state = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+            sound_state.SetValue(null, Enum.ToObject(sound_state.FieldType, 0));
+            SoundEffect.Initialize();
+            Game = new Game1();
+            _keys.Clear();
+            Until(() => Open("PressStart") != null, 20);
+            Press(Keys.Enter);
+            Until(() => Open("MainMenu") != null && fgSave.Get.Loaded);
+        }
+
+        public void Dispose()
+        {
+            _keys.Clear();
+            Game.Dispose();
+        }
+
+        public void Frame()
+        {
+            Game.RunOneFrame();
+        }
+
+        public void Frames(int n)
+        {
+            for (int i = 0; i < n; ++i)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Runs the game for the given game time, half a second of updates a frame.
+        /// </summary>
+        public void Advance(float seconds)
+        {
+            while (seconds > 0)
+            {
+                float step = Math.Min(seconds, 0.5f);
+                _accumulated.SetValue(Game, TimeSpan.FromSeconds(step));
+                Game.RunOneFrame();
+                seconds -= step;
+            }
+        }
+
+        /// <summary>
+        /// Runs frames until the condition holds, failing after the given game time.
+        /// </summary>
+        public void Until(Func<bool> condition, float seconds = 10)
+        {
+            for (float t = 0; !condition(); t += 0.1f)
+            {
+                Assert.True(t < seconds, "timed out");
+                Advance(0.1f);
+            }
+        }
+
+        public void Press(Keys key)
+        {
+            _keys.Add(key);
+            Frame();
+            _keys.Remove(key);
+            Frame();
+        }
+
+        public void Hold(Keys key, float seconds)
+        {
+            _keys.Add(key);
+            Advance(seconds);
+            _keys.Remove(key);
+            Frame();
+        }
+
+        /// <summary>
+        /// The open dialog of that name, or null.
+        /// </summary>
+        public fgMenuDialog Open(string name)
+        {
+            return fgInterface.Get.Dialogs.LastOrDefault(d => d.Name == name && d.IsOpen);
+        }
+
+        /// <summary>
+        /// Focuses the button that sends message in the dialog and presses A on it.
+        /// </summary>
+        public void Choose(string dialog, string message)
+        {
+            fgMenuDialog d = Open(dialog);
+            Assert.NotNull(d);
+            d.SetFocusedButton(message);
+            Assert.NotNull(d.FocusedButton);
+            Press(Keys.A);
+        }
+
+        public string Text(string dialog, string item_id)
+        {
+            return Open(dialog).FindItemById(item_id).GeneratedText;
+        }
+
+        /// <summary>
+        /// From the main menu: Play, the new-game dialog with the tutorial on or off, and Play
+        /// again, up to the level's start screen.
+        /// </summary>
+        public void NewGame(bool tutorial)
+        {
+            Choose("MainMenu", "play");
+            if (Text("newgame", "TutoOption").EndsWith(tutorial ? "No" : "Yes"))
+            {
+                Open("newgame").SetFocusedButton("tuto");
+                Press(Keys.Right);
+            }
+            Choose("newgame", "play");
+            Until(() => GMGame.Get != null && Open("sol") != null);
+        }
+
+        public static Keys FeedKey(Zone z)
+        {
+            return new[] { Keys.Y, Keys.B, Keys.A, Keys.X }[(int)z];
+        }
+
+        public static Keys SlapKey(Zone z)
+        {
+            return new[] { Keys.Up, Keys.Right, Keys.Down, Keys.Left }[(int)z];
+        }
+
+        /// <summary>
+        /// Plays like a careful player until the condition holds: in each zone, the creature due
+        /// to leave first is fed if it is a bear (twice if starving, with a mini pill if a baby)
+        /// and slapped if it is a troll.
+        /// </summary>
+        public void PlayUntil(Func<bool> condition, float seconds = 120)
+        {
+            for (float t = 0; !condition(); t += 0.1f)
+            {
+                Assert.True(t < seconds, "timed out");
+                Advance(0.1f);
+                if (fgInterface.Get.IsAnyDialogOpen())
+                    continue;
+                for (int z = 0; z < 4; ++z)
+                {
+                    Spawnable s = Spawner.Get.ListZone[z]
+                        .Where(c => c.State == SpawnableState.VISIBLE || c.State == SpawnableState.SPAWN_IN)
+                        .OrderBy(c => c.SpawnOutTime).FirstOrDefault();
+                    Bear bear = s as Bear;
+                    if (s is Troll)
+                        Press(SlapKey((Zone)z));
+                    else if (bear != null && bear.Type == swg18Shared.BearType.BABY)
+                    {
+                        _keys.Add(Keys.LeftShift);
+                        Press(FeedKey((Zone)z));
+                        _keys.Remove(Keys.LeftShift);
+                    }
+                    else if (bear != null)
+                    {
+                        Press(FeedKey((Zone)z));
+                        if (bear.Type == swg18Shared.BearType.STARVING || bear.Type == swg18Shared.BearType.LOST_BEAR_STARVING)
+                            Press(FeedKey((Zone)z));
+                        if (bear.Type == swg18Shared.BearType.SKELETON)
+                            Hold(FeedKey((Zone)z), 0.4f);
+                    }
+                }
+            }
+        }
+
+        public static void SetTrial(bool trial)
+        {
+            Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode = trial;
+        }
+    }
+}
