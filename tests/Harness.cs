@@ -105,6 +105,17 @@ namespace tests
         }
 
         /// <summary>
+        /// Runs the action with the key held down.
+        /// </summary>
+        public void WithHeld(Keys key, Action action)
+        {
+            _keys.Add(key);
+            action();
+            _keys.Remove(key);
+            Frame();
+        }
+
+        /// <summary>
         /// The open dialog of that name, or null.
         /// </summary>
         public fgMenuDialog Open(string name)
@@ -177,11 +188,7 @@ namespace tests
                     if (s is Troll)
                         Press(SlapKey((Zone)z));
                     else if (bear != null && bear.Type == swg18Shared.BearType.BABY)
-                    {
-                        _keys.Add(Keys.LeftShift);
-                        Press(FeedKey((Zone)z));
-                        _keys.Remove(Keys.LeftShift);
-                    }
+                        WithHeld(Keys.LeftShift, () => Press(FeedKey((Zone)z)));
                     else if (bear != null)
                     {
                         Press(FeedKey((Zone)z));
