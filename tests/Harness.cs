@@ -34,10 +34,7 @@ namespace tests
         {
             SaveDir = save_dir ?? Path.Combine(Path.GetTempPath(), "valdaria-tests-" + Guid.NewGuid().ToString("N"));
             Environment.SetEnvironmentVariable("XNA_STORAGE_DIR", SaveDir);
-            // a disposed game shuts MonoGame's sound down; the next one starts it again
-            FieldInfo sound_state = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
-            sound_state.SetValue(null, Enum.ToObject(sound_state.FieldType, 0));
-            SoundEffect.Initialize();
+            StartSound();
             Game = new Game1();
             _keys.Clear();
             Until(() => Open("PressStart") != null, 20);
@@ -45,10 +42,23 @@ namespace tests
             Until(() => Open("MainMenu") != null && fgSave.Get.Loaded);
         }
 
+        /// <summary>
+        /// A disposed game shuts MonoGame's sound down; the next one starts it again.
+        /// </summary>
+        public static void StartSound()
+        {
+            FieldInfo sound_state = typeof(SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+            sound_state.SetValue(null, Enum.ToObject(sound_state.FieldType, 0));
+            SoundEffect.Initialize();
+        }
+
         public void Dispose()
         {
             _keys.Clear();
             Game.Dispose();
+            // the disposed game leaves its GL context queued for deletion after SDL has shut
+            // down; the run loop of a later Game.Run (the crash test) would delete it and crash
+            ((List<IntPtr>)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
         public void Frame()

@@ -16,10 +16,9 @@ namespace valdaria
         game = new T ();
         game.Run ();
       } catch (Exception e) {
-        int version = game != null ? game.GetVersion () : 0;
-        if (game != null)
-          game.Dispose ();
-        using (ExceptionGame crash = new ExceptionGame (e, version))
+        // The crashed game is not disposed: that shuts SDL down under its GL context, which the
+        // crash screen's run loop would then try to delete, and crash.
+        using (ExceptionGame crash = new ExceptionGame (e, game != null ? game.GetVersion () : 0))
           crash.Run ();
         return;
       }
