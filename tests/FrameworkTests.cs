@@ -70,8 +70,14 @@ namespace tests
         {
             using (Play play = new Play())
             {
+                bool drawn = false;
+                fgDebug.Get.AddDebugMenu(Keys.F6, "test", null, () => drawn = true, true);
+                play.Frame();
+                Assert.False(drawn);
                 play.Press(Keys.OemQuotes);
                 Assert.True(fgDebug.Get.DebugMenusEnable);
+                Assert.True(drawn);
+                fgDebug.Get.DebugMenus.Single(m => m.Key == Keys.F6).Active = false;
                 play.Press(Keys.D1);
                 Assert.True(fgDebug.Get.DebugMenus.Single(m => m.Key == Keys.D1).Active);
                 play.Press(Keys.S);

@@ -249,6 +249,7 @@ namespace tests
                 play.Choose("resume", "resume");
                 play.Until(() => GMGame.Get != null && play.Open("sol") != null);
                 Assert.Equal(6, GMGame.CurLevelId);
+                Assert.Equal(play.Game.GetString("StubbornBear"), play.Text("sol", "m_TopText"));
                 fgMenuDialog sol = play.Open("sol");
                 Assert.False(sol.FindItemById("GO").Visible);
                 Assert.True(sol.FindItemById("Buy").Visible && sol.FindItemById("MainMenu").Visible && sol.FindItemById("SOLBuy").Visible);

@@ -158,6 +158,7 @@ namespace tests
                 play.Until(() => GMGame.Get != null && play.Open("sol") != null);
                 Assert.Equal(2, GMGame.CurLevelId);
                 Assert.Equal("Level 2", play.Text("sol", "LevelX"));
+                Assert.Equal(play.Game.GetString("StarvingBear"), play.Text("sol", "m_TopText"));
             }
         }
 
