@@ -24,10 +24,10 @@ namespace velralix
             GamePadState state = Microsoft.Xna.Framework.Input.GamePad.GetState(playerIndex, deadZone);
             if (state.IsConnected || playerIndex != PlayerIndex.One)
                 return state;
-            return FromKeyboard(Keyboard.GetState());
+            return _FromKeyboard(Keyboard.GetState());
         }
 
-        public static GamePadState FromKeyboard(KeyboardState ks)
+        static GamePadState _FromKeyboard(KeyboardState ks)
         {
             Buttons buttons = 0;
             for (int i = 0; i < _keys.Length; ++i)

@@ -17,7 +17,7 @@ namespace Microsoft.Xna.Framework.Storage
             _root = root;
         }
 
-        public static string RootPath
+        static string RootPath
         {
             get
             {

@@ -32,7 +32,7 @@ namespace velralix
             get
             {
                 if (_video != null && !IsLooped && _clock.Elapsed.TotalSeconds >= _video.Duration)
-                    Stop();
+                    _Stop();
                 return _clock.IsRunning ? MediaState.Playing : MediaState.Stopped;
             }
         }
@@ -48,7 +48,7 @@ namespace velralix
             _clock.Restart();
         }
 
-        public void Stop()
+        void _Stop()
         {
             _clock.Reset();
         }
@@ -70,7 +70,7 @@ namespace velralix
 
         public void Dispose()
         {
-            Stop();
+            _Stop();
             if (_frame != null)
                 _frame.Dispose();
             IsDisposed = true;

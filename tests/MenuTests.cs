@@ -139,7 +139,9 @@ namespace tests
                 play.NewGame(false);
                 play.Press(Keys.A);
                 play.PlayUntil(() => play.Open("eol") != null);
-                play.Frames(2);
+                play.Advance(3.6f);
+                play.Press(Keys.B);
+                play.Until(() => play.Open("MainMenu") != null);
                 Assert.True(File.Exists(Path.Combine(dir, play.Game.GetName(), "save.sav")));
                 Assert.True(File.Exists(Path.Combine(dir, play.Game.GetName(), "scores.sav")));
             }
