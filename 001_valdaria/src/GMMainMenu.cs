@@ -142,6 +142,8 @@ namespace valdaria
 
         void _LoadLogoContent()
         {
+            // the full-screen picture PostDraw fades in behind the logo and the loading bar
+            _bg = Content.Load<Texture2D>("img/main_bg");
         }
 
         void _EndState(EStates cur)

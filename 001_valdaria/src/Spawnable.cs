@@ -159,6 +159,14 @@ namespace valdaria
 			DrawSpecific(sb, GetSpawnPosition(false), Color.White * (1f - _HiddenPart()));
 		}
 
+		/// <summary>
+		/// The line the Spawner debug menu shows after the creature's type.
+		/// </summary>
+		public override string ToString()
+		{
+			return String.Format("{0,-13} {1} {2} in:{3:0.00} out:{4:0.00}", State, Zone, Location, SpawnTime, SpawnOutTime);
+		}
+
 		public Color GetDebugColor()
 		{
 			switch (State)
