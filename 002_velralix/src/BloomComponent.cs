@@ -74,7 +74,6 @@ namespace velralix
         RenderTarget2D _bright;
         RenderTarget2D _blur_a;
         RenderTarget2D _blur_b;
-        Texture2D _blank;
         BlendState _subtract = new BlendState
         {
             ColorBlendFunction = BlendFunction.ReverseSubtract,
@@ -98,8 +97,6 @@ namespace velralix
             _bright = new RenderTarget2D(device, w / 2, h / 2);
             _blur_a = new RenderTarget2D(device, w / 4, h / 4);
             _blur_b = new RenderTarget2D(device, w / 4, h / 4);
-            _blank = new Texture2D(device, 1, 1);
-            _blank.SetData(new Color[] { Color.White });
         }
 
         /// <summary>
@@ -122,7 +119,7 @@ namespace velralix
             sb.Draw(scene, _bright.Bounds, Color.White);
             sb.End();
             sb.Begin(SpriteSortMode.Deferred, _subtract);
-            sb.Draw(_blank, _bright.Bounds, new Color(s.BloomThreshold, s.BloomThreshold, s.BloomThreshold, 1f));
+            sb.Draw(fgDraw.Get.BlankTexture, _bright.Bounds, new Color(s.BloomThreshold, s.BloomThreshold, s.BloomThreshold, 1f));
             sb.End();
 
             // quarter size, blurred across then down

@@ -105,7 +105,6 @@ namespace velralix
     {
         List<GameScreen> _screens = new List<GameScreen>();
         List<GameScreen> _screens_to_update = new List<GameScreen>();
-        Texture2D _blank;
         bool _initialized;
 
         public ScreenManager(int uo)
@@ -121,8 +120,6 @@ namespace velralix
 
         protected override void LoadContent()
         {
-            _blank = new Texture2D(GraphicsDevice, 1, 1);
-            _blank.SetData(new Color[] { Color.White });
             foreach (GameScreen screen in _screens)
                 screen.LoadContent();
         }
@@ -204,7 +201,7 @@ namespace velralix
         {
             SpriteBatch sb = fgGame.Get.SpriteBatch;
             sb.Begin();
-            sb.Draw(_blank, new Rectangle(0, 0, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color((byte)0, (byte)0, (byte)0, alpha));
+            sb.Draw(fgDraw.Get.BlankTexture, new Rectangle(0, 0, GraphicsDevice.Viewport.Width, GraphicsDevice.Viewport.Height), new Color((byte)0, (byte)0, (byte)0, alpha));
             sb.End();
         }
     }

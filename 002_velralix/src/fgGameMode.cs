@@ -11,23 +11,11 @@ namespace velralix
     public abstract class fgGameMode : GameScreen
     {
         List<fgManager> _managers = new List<fgManager>();
-        ContentManager _content;
 
         /// <summary>
-        /// The game's own ContentManager while fgGame.UseGlobalContentManager is set; otherwise one
-        /// private to this mode, emptied when the mode unloads.
+        /// The game's own ContentManager (fgGame.UseGlobalContentManager is set).
         /// </summary>
-        public ContentManager Content
-        {
-            get
-            {
-                if (fgGame.UseGlobalContentManager)
-                    return fgGame.Get.Content;
-                if (_content == null)
-                    _content = new ContentManager(fgGame.Get.Services, fgGame.Get.Content.RootDirectory);
-                return _content;
-            }
-        }
+        public ContentManager Content { get { return fgGame.Get.Content; } }
 
         public void AddManager(fgManager m)
         {
@@ -47,8 +35,6 @@ namespace velralix
             base.UnloadContent();
             for (int i = 0; i < _managers.Count; ++i)
                 _managers[i].UnloadContent();
-            if (_content != null)
-                _content.Unload();
         }
 
         public override void Update(GameTime gameTime, bool otherScreenHasFocus, bool coveredByOtherScreen)
