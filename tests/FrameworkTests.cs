@@ -29,11 +29,16 @@ namespace tests
             return (List<SoundEffectInstance>)typeof(fgAudio).GetField("_playing", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(fgAudio.Get);
         }
 
+        static Color[] Pixels(Rectangle r)
+        {
+            Color[] c = new Color[r.Width * r.Height];
+            fgDraw.Get.BackBuffer.GetData(0, r, c, 0, c.Length);
+            return c;
+        }
+
         static Color Pixel(int x, int y)
         {
-            Color[] c = new Color[1];
-            fgDraw.Get.BackBuffer.GetData(0, new Rectangle(x, y, 1, 1), c, 0, 1);
-            return c[0];
+            return Pixels(new Rectangle(x, y, 1, 1))[0];
         }
 
         static fgDialogScreen Screen(fgMenuDialog dialog)
@@ -88,16 +93,21 @@ namespace tests
                 play.Press(Keys.OemQuotes);
                 Assert.False(fgDebug.Get.DebugMenusEnable);
 
-                // a button off the code (Y) restarts it, then the seven stick clicks toggle cheats
+                // a button off the code (Y) restarts it, then the seven stick clicks toggle cheats,
+                // which the menu tells at (100,100)
+                Rectangle cheat_text = new Rectangle(100, 92, 120, 16);
+                Color[] menu = Pixels(cheat_text);
                 Keys[] code = { Keys.Y, Keys.Q, Keys.E, Keys.Q, Keys.E, Keys.Q, Keys.Q, Keys.Q };
                 foreach (Keys k in code.Take(7))
                     play.Press(k);
                 Assert.False(Globals.Cheat);
                 play.Press(Keys.Q);
                 Assert.True(Globals.Cheat);
+                Assert.NotEqual(menu, Pixels(cheat_text));
                 foreach (Keys k in code)
                     play.Press(k);
                 Assert.False(Globals.Cheat);
+                Assert.Equal(menu, Pixels(cheat_text));
 
                 bool full = Resolution.FullScreen;
                 play.WithHeld(Keys.LeftAlt, () => play.Press(Keys.Enter));

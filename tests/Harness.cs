@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -21,6 +22,8 @@ namespace tests
     public sealed class Play : IDisposable
     {
         static readonly FieldInfo _accumulated = typeof(Game).GetField("_accumulatedElapsedTime", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo _timer = typeof(Game).GetField("_gameTimer", BindingFlags.NonPublic | BindingFlags.Instance);
+        static readonly FieldInfo _previous_ticks = typeof(Game).GetField("_previousTicks", BindingFlags.NonPublic | BindingFlags.Instance);
         static List<Keys> _keys { get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); } }
 
         public readonly Game1 Game;
@@ -61,29 +64,47 @@ namespace tests
             ((List<IntPtr>)typeof(Microsoft.Xna.Framework.Graphics.GraphicsDevice).GetField("_disposeContexts", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         }
 
+        /// <summary>
+        /// Runs one frame of the given number of fixed updates. The game's own clock is held, so
+        /// it sees only the game time given here, however long the frame takes to draw.
+        /// </summary>
+        void Run(long updates)
+        {
+            Stopwatch timer = (Stopwatch)_timer.GetValue(Game);
+            if (timer != null)
+            {
+                timer.Stop();
+                _previous_ticks.SetValue(Game, timer.Elapsed.Ticks);
+            }
+            _accumulated.SetValue(Game, TimeSpan.FromTicks(Game.TargetElapsedTime.Ticks * updates));
+            Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Runs one frame of one fixed update (1/60 s of game time).
+        /// </summary>
         public void Frame()
         {
-            Game.RunOneFrame();
+            Run(1);
         }
 
         public void Frames(int n)
         {
             for (int i = 0; i < n; ++i)
-                Game.RunOneFrame();
+                Frame();
         }
 
         /// <summary>
-        /// Runs the game for the given game time, half a second of updates a frame.
+        /// Runs the game for the given game time, in frames of as many updates as the game takes
+        /// in one frame (under half a second).
         /// </summary>
         public void Advance(float seconds)
         {
-            while (seconds > 0)
-            {
-                float step = Math.Min(seconds, 0.5f);
-                _accumulated.SetValue(Game, TimeSpan.FromSeconds(step));
-                Game.RunOneFrame();
-                seconds -= step;
-            }
+            long updates = Math.Max(1, (long)Math.Round(seconds / Game.TargetElapsedTime.TotalSeconds));
+            long most = Game.MaxElapsedTime.Ticks / Game.TargetElapsedTime.Ticks;
+            for (; updates > most; updates -= most)
+                Run(most);
+            Run(updates);
         }
 
         /// <summary>

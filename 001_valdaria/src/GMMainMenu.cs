@@ -267,13 +267,6 @@ namespace valdaria
             else
                 _content_loader.Update();
         }
-        public override void Draw(GameTime gameTime)
-        {
-            base.Draw(gameTime);
-            if (Globals.Cheat == true)
-                fgDebug.Get.DrawText(new Vector2(100, 100), "CHEATS ENABLED");
-        }
-
         public override void PostDraw(float delta_time)
         {
             base.PostDraw(delta_time);
@@ -332,9 +325,11 @@ namespace valdaria
                     break;
             }
             // A null batch makes the spawner begin its own batch and draw the background and logo.
-            // It is drawn after everything else here.
+            // It is drawn after everything else here but the cheat text.
             if (_menu_spawner != null)
                 _menu_spawner.Draw(null, null, Vector2.Zero, 255);
+            if (Globals.Cheat == true)
+                fgDebug.Get.DrawText(new Vector2(100, 100), "CHEATS ENABLED");
         }
 
         public override void UnloadContent()
