@@ -94,6 +94,12 @@ namespace tests
             int hard = spawner.List.Count;
             spawner.PopulateList(sc, Difficulty.NORMAL);
             Assert.True(hard > spawner.List.Count);
+
+            // two creatures a level: each third's estimate rounds to none, the last takes both
+            SpawnerConfig few = new SpawnerConfig();
+            few.Begin.SpawnPeriodMin = few.Begin.SpawnPeriodMax = few.End.SpawnPeriodMin = few.End.SpawnPeriodMax = 30;
+            spawner.PopulateList(few, Difficulty.NORMAL);
+            Assert.Equal(2, spawner.List.Count);
         }
 
         [Fact]

@@ -111,6 +111,7 @@ namespace valdaria
     public void DrawDoodads (SpriteBatch sb)
     {
       _bird.Draw (sb);
+      _fish.Draw (sb);
     }
   }
 }

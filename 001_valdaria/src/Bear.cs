@@ -353,7 +353,7 @@ namespace valdaria
             {
                 // Hold progress from 0 to 1; the skeleton body is drawn above row h and the
                 // starving body below it, so the starving body grows upward as the hold goes on.
-                float tp = _cur_hold_time / _total_hold_time;
+                float tp = MathHelper.Min(_cur_hold_time / _total_hold_time, 1);
 
                 fgDrawSprite ds = Spawner.Get.GetBearSprite((int)(Type), out head_offset);
                 // Both calls write head_offset; the value from the starving sprite is the one used
@@ -374,16 +374,17 @@ namespace valdaria
                 if (head1 != BearHead.NONE)
                 {
                     fgDrawSprite dsh = Spawner.Get.BearHeads[(int)(head1)];
-                    // Draws only the part of the head below the split row; off5 moves the head's
-                    // crop line into the body's coordinates.
-                    if (dsh.SourceUV.Height - h > 0)
+                    // Draws only the part of the head below the split row; off5 is the head's top
+                    // row in the body's rows, so the crop starts at head row h-off5, or at its top.
+                    int off3 = (int)(p.Y + head_offset.Y - dsh.Height * 0.5f);
+                    int off4 = (int)(p.Y - ds.Height);
+                    int off5 = off3 - off4;
+                    int crop = Math.Max(h - off5, 0);
+                    if (dsh.SourceUV.Height - crop > 0)
                     {
-                        int off3 = (int)(p.Y + head_offset.Y - dsh.Height * 0.5f);
-                        int off4 = (int)(p.Y - ds.Height);
-                        int off5 = off3 - off4;
                         sb.Draw(dsh.GetTexture(),
-                            p + head_offset + new Microsoft.Xna.Framework.Vector2(-dsh.Width * 0.5f, -dsh.Height * 0.5f + h-off5),
-                            new Microsoft.Xna.Framework.Rectangle(dsh.SourceUV.Left, dsh.SourceUV.Top + h-off5, dsh.SourceUV.Width, dsh.SourceUV.Height - h),
+                            p + head_offset + new Microsoft.Xna.Framework.Vector2(-dsh.Width * 0.5f, -dsh.Height * 0.5f + crop),
+                            new Microsoft.Xna.Framework.Rectangle(dsh.SourceUV.Left, dsh.SourceUV.Top + crop, dsh.SourceUV.Width, dsh.SourceUV.Height - crop),
                             c);
                     }
                 }

@@ -64,10 +64,12 @@ namespace valdaria
 		}
 
 		/// <summary>
-		/// Only pads older saves with fewer than 15 levels; otherwise nothing is copied from ss.
+		/// Copies the difficulty and levels of ss, padding older saves with fewer than 15 levels.
 		/// </summary>
 		public void LoadFrom(SessionSave ss)
 		{
+			Difficulty = ss.Difficulty;
+			Levels = ss.Levels;
 			// Backward compatibility
 			if (ss.Levels.Length < 15)
 			{

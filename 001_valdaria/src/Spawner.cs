@@ -286,7 +286,7 @@ namespace valdaria
           // e.g. recap_count = [0, 2, 0, 0, 0, 1, 0, 0, 0, 0, 2, 0][...] means we have 2 Bears type=1 + 1 Bear type=5 + 2 Trolls type=2
 
           // spawning all selected animals
-          do {
+          while (estimate_nb > 0) {
             // create object
             Spawnable creature = null;
             // recap_count sums to estimate_nb, so walking it with r draws a type with probability
@@ -341,7 +341,7 @@ namespace valdaria
                 }
               }
               pass--;
-              if (pass <= 0) {
+              if (pass <= 0 && !is_loc_empty) {
                 // too bad we need to recalc the whole spawn list
                 restart = true;
                 break;
@@ -353,7 +353,7 @@ namespace valdaria
             creature.SpawnTime = spawn_times [List.Count];
             List.Add (creature);
             ListZone [(int)creature.Zone].Add (creature);
-          } while (estimate_nb > 0);
+          }
 
           if (restart)
             break;
