@@ -62,10 +62,11 @@ namespace tests
         [Fact]
         public void OptionsChangeTheVolumesAndVibrationAndKeepThemAfterARestart()
         {
-            string dir;
+            string dir, save;
             using (Play play = new Play())
             {
                 dir = play.SaveDir;
+                save = Path.Combine(dir, play.Game.GetName(), "save.sav");
                 play.Choose("MainMenu", "options");
                 Assert.Equal("Sound volume: 9", play.Text("options", "SFXVolume"));
 
@@ -87,6 +88,14 @@ namespace tests
                 Assert.Equal(8, play.Game.Save.SFXVolume);
                 Assert.Equal(4, play.Game.Save.MusicVolume);
                 Assert.False(play.Game.Save.Vibration);
+            }
+
+            // a corrupt save starts on the defaults and its file is let go
+            File.WriteAllText(save, "<Save><SFXVolume>");
+            using (Play play = new Play(dir))
+            {
+                Assert.Equal(9, play.Game.Save.SFXVolume);
+                File.Open(save, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             }
         }
 

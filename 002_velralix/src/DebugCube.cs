@@ -30,12 +30,12 @@ namespace velralix
 
             // Fourteen indices drawn as a triangle strip give twelve triangles, two per face,
             // while reusing the eight corners.
-            short[] inds = { 1, 2, 0, 3, 7, 6, 2, 5, 1, 4, 0, 7, 5, 6 };   // 14 points for a continuous line list, and we use TriangleStrip on it
+            short[] inds = { 1, 2, 0, 3, 7, 6, 2, 5, 1, 0, 4, 7, 5, 6 };   // 14 points for a continuous line list, and we use TriangleStrip on it
 
             GraphicsDevice graphics_device = fgDraw.Get.GraphicsDevice;
 
             // for debug override in DEBUG.
-            graphics_device.RasterizerState.CullMode = CullMode.None;
+            graphics_device.RasterizerState = RasterizerState.CullNone;
 
             fgDraw.Get.BasicEffect.Projection = fgDraw.Get.Projection3D;
             fgDraw.Get.BasicEffect.View = fgDraw.Get.View;

@@ -171,7 +171,7 @@ public class fgCamera : fgManager
 
         Vector2 wish_focus;
         
-        wish_focus = _ComputeFocusFromWorld(t);
+        wish_focus = _ComputeFocusFromWorld(t) + _dbg_move;
 
         // A zero speed means the camera snaps to the target. Otherwise it moves toward the target
         // by up to speed * delta_time per frame, and stops exactly on it once the remaining

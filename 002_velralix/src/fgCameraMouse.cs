@@ -60,8 +60,9 @@ public class fgCameraMouse : fgLib
 			moveVector.X -= 10.0f * timeDelta;
 		}
 
-		float diffx = (float)(mouseState.X - mStateCashe.X);
-		float diffy = (float)(mouseState.Y - mStateCashe.Y);
+		// The cursor is only re-centred while active, so an inactive frame turns nothing.
+		float diffx = base.Game.IsActive ? (float)(mouseState.X - mStateCashe.X) : 0;
+		float diffy = base.Game.IsActive ? (float)(mouseState.Y - mStateCashe.Y) : 0;
 		// A 100 pixel mouse move in a 1/60 s frame turns by 100 * 0.2 / 60 = 0.33 radians.
 		cameraPitch += diffy * 0.2f * timeDelta;
 		cameraYaw -= diffx * 0.2f * timeDelta;

@@ -207,7 +207,7 @@ namespace velralix
             // Culling is off so that 2D geometry draws whichever way its triangles wind.
             GraphicsDevice.RasterizerState = RasterizerState.CullNone;
 
-            Texture rt = GraphicsDevice.GetRenderTargets()[0].RenderTarget;
+            Texture rt = GraphicsDevice.RenderTargetCount > 0 ? GraphicsDevice.GetRenderTargets()[0].RenderTarget : null;
 
 
             for (int idx = 0; idx < effect.CurrentTechnique.Passes.Count; idx++)
@@ -448,10 +448,8 @@ namespace velralix
             model.CopyAbsoluteBoneTransformsTo(transforms);
             Matrix mesh_transform;
 
-            // Changes the shared DepthStencilState object in place rather than assigning a new
-            // state.
-            GraphicsDevice.DepthStencilState.DepthBufferEnable   = true;
-            GraphicsDevice.DepthStencilState.DepthBufferFunction = CompareFunction.LessEqual;
+            // The default state tests depth with LessEqual.
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             // shaders
             foreach (ModelMesh mesh in model.Meshes)
@@ -476,8 +474,7 @@ namespace velralix
             Matrix[] transforms = new Matrix[model.Bones.Count];
             model.CopyAbsoluteBoneTransformsTo(transforms);
 
-            GraphicsDevice.DepthStencilState.DepthBufferEnable   = true;
-            GraphicsDevice.DepthStencilState.DepthBufferFunction = CompareFunction.LessEqual;
+            GraphicsDevice.DepthStencilState = DepthStencilState.Default;
 
             // Basic effect
             foreach (ModelMesh mesh in model.Meshes)

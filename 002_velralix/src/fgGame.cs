@@ -445,10 +445,16 @@ namespace velralix
             if (_online_data_sync_manager != null && file != null)
             {
                 // Closing the writer also closes the given stream, so callers must not reuse it
-                // afterwards.
+                // afterwards. It is closed also when writing throws.
                 System.IO.BinaryWriter writer = new System.IO.BinaryWriter(file);
-                _leaderboards_data.save(writer);
-                writer.Close();
+                try
+                {
+                    _leaderboards_data.save(writer);
+                }
+                finally
+                {
+                    writer.Close();
+                }
             }
         }
 
@@ -456,10 +462,16 @@ namespace velralix
         {
             if (_online_data_sync_manager != null && file != null)
             {
-                // Closing the reader also closes the given stream.
+                // Closing the reader also closes the given stream, also when reading throws.
                 System.IO.BinaryReader reader = new System.IO.BinaryReader(file);
-                _leaderboards_data.load(reader);
-                reader.Close();
+                try
+                {
+                    _leaderboards_data.load(reader);
+                }
+                finally
+                {
+                    reader.Close();
+                }
             }
         }
 

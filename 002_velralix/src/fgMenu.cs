@@ -440,6 +440,7 @@ namespace velralix
 
 		public override void Draw(fgMenuDialog dialog, SpriteBatch sb, Vector2 pos_dlg, byte alpha, float angle, float scale)
 		{
+			alpha = (byte)(alpha * GetAlpha());
 			if (_texture != null)
 			{
 				// Pos is the image centre. Rotation turns around the drawn top-left corner because

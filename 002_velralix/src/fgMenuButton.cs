@@ -113,7 +113,7 @@ namespace velralix
                 if (fgInterface.Get.ButtonAnimType == ButtonAnimType.ADD)
                 {
                     if (ButtonSprite != null)
-                        ButtonSprite.DrawCenteredRotatedScaled(sb, draw_pos, angle, Color.White, blinking);
+                        ButtonSprite.DrawCenteredRotatedScaled(sb, draw_pos, angle, Color.White * ((float)alpha / 255), blinking);
                     if (ButtonSpriteOver != null)
                         ButtonSpriteOver.DrawCenteredRotatedScaled(sb, draw_pos, angle, Color.White * (((float)alpha * cursor_lerp_value) / 255), blinking);
                 }

@@ -75,9 +75,7 @@ public class fgMenuList
 
     public bool IsOnScreen(int line_list)
     {
-        // The upper bound includes _top_screen_line + _nb_lines_screen, one row past
-        // _last_screen_line.
-        if (line_list >= _top_screen_line && line_list <= (_top_screen_line + _nb_lines_screen))
+        if (line_list >= _top_screen_line && line_list <= _last_screen_line)
             return true;
         return false;
     }
@@ -152,7 +150,7 @@ public class fgMenuList
 		Vector2 v = _top_line_position;
     
 		int first_to_draw = _top_screen_line;
-		int last_to_draw = _last_screen_line;
+		int last_to_draw = System.Math.Min(_last_screen_line, NbLinesList - 1);
 		
 		float y_p = 1;
 		

@@ -33,6 +33,7 @@ namespace velralix
             {
                 _player_index = value;
                 _profile = null;
+                _gamer_picture = null;
 
                 if (_player_index != null && SignedInGamer != null)
                     SignedInGamer.BeginGetProfile(GetProfileCbk, null);
@@ -109,7 +110,8 @@ namespace velralix
                 if (_profile != null)
                 {
                     if (_gamer_picture == null)
-                        _gamer_picture = Texture2D.FromStream(fgGame.Get.GraphicsDevice, _profile.GetGamerPicture());
+                        using (System.IO.Stream picture = _profile.GetGamerPicture())
+                            _gamer_picture = Texture2D.FromStream(fgGame.Get.GraphicsDevice, picture);
 
                     return _gamer_picture;
                 }

@@ -117,12 +117,13 @@ namespace velralix
 					return;
 				}
 
+				StorageContainer container = null;
 				try
 				{
 					IAsyncResult result = _storage_device.BeginOpenContainer(fgGame.Get.GetName(), null, null);
 					// Blocks the game thread until the container is open.
 					result.AsyncWaitHandle.WaitOne();
-					StorageContainer container = _storage_device.EndOpenContainer(result);
+					container = _storage_device.EndOpenContainer(result);
 					result.AsyncWaitHandle.Close();
 					// The old file is deleted so CreateFile starts an empty file.
 					if (container.FileExists(Filename))
@@ -135,12 +136,14 @@ namespace velralix
 					fgGame.Get.SaveLeaderboards(container.CreateFile(LeaderboardsFilename));
 	
 					container.Dispose();
-					// Cleared only on success. After an exception the data stays pending and the
-					// save is retried on the next Update.
+					// Cleared only on success. After an exception the container is closed, the data
+					// stays pending and the save is retried on the next Update.
 					_data_to_save = null; // done with save
 				}
 				catch (Exception e) // Disk full/device not active...
 				{
+					if (container != null)
+						container.Dispose();
 				}
 			}
 		}
@@ -160,9 +163,15 @@ namespace velralix
 		private static bool _Save(object save_data, Stream stream, bool encrypt)
 		{
 			XmlSerializer s = new XmlSerializer(save_data.GetType());
-			s.Serialize(stream, save_data);
-			// Closes the caller's stream.
-			stream.Close();
+			// Closes the caller's stream, also when serializing throws.
+			try
+			{
+				s.Serialize(stream, save_data);
+			}
+			finally
+			{
+				stream.Close();
+			}
 			return true;
 		}
 			
@@ -197,16 +206,18 @@ namespace velralix
 		{
 			if (_storage_device.IsConnected)
 			{
+				StorageContainer container = null;
+				Stream stream = null;
 				try
 				{
 					IAsyncResult result = _storage_device.BeginOpenContainer(fgGame.Get.GetName(), null, null);
 					result.AsyncWaitHandle.WaitOne();
-					StorageContainer container = _storage_device.EndOpenContainer(result);
+					container = _storage_device.EndOpenContainer(result);
 					result.AsyncWaitHandle.Close();
 					
 					if (container.FileExists(Filename))
 					{
-						Stream stream = container.OpenFile(Filename,FileMode.Open);
+						stream = container.OpenFile(Filename,FileMode.Open);
 						XmlSerializer s = new XmlSerializer(_type_to_save);
 						object o = s.Deserialize(stream);
 						_loaded_cbk(o);
@@ -222,6 +233,10 @@ namespace velralix
 				}
 				catch (Exception e)
 				{
+					if (stream != null)
+						stream.Close();
+					if (container != null)
+						container.Dispose();
 					_loaded_cbk(null);
 				}
 

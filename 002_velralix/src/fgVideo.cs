@@ -63,11 +63,14 @@ namespace velralix
 		public override void Update(GameTime gameTime)
 		{
 			base.Update(gameTime);
-			// Stopped with a clip set means playback is started, or restarted.
+			// Stopped with a clip set means playback is started. A clip that does not loop is
+			// then let go, so it plays once.
 			if (_player.State == MediaState.Stopped && _video != null)
 			{
 				_player.IsLooped = _loop;
 				_player.Play(_video);
+				if (!_loop)
+					_video = null;
 			}			
 		}
 		
