@@ -78,11 +78,10 @@ public class fgCameraMouse : fgLib
 		}
 
 		Matrix rotationMatrix = Matrix.CreateRotationX(cameraPitch) * Matrix.CreateRotationY(cameraYaw);
-		Matrix third = rotationMatrix;
-		Vector3 cameraTarget1 = Vector3.Transform(cameraReference, rotationMatrix);
-		Vector3 cameraTarget2 = Vector3.Transform(moveVector, third);
-		cameraPosition += cameraTarget2;
-		cameraTarget = cameraTarget1 + cameraPosition;
+		Vector3 transformedReference = Vector3.Transform(cameraReference, rotationMatrix);
+		Vector3 transformedMove = Vector3.Transform(moveVector, rotationMatrix);
+		cameraPosition += transformedMove;
+		cameraTarget = transformedReference + cameraPosition;
 		fgDraw.Get.View = Matrix.CreateLookAt(cameraPosition, cameraTarget, Vector3.Up);
 	}
 }

@@ -67,8 +67,8 @@ public class fgContentLoader
 	void _LoadNextItem()
 	{
 		if (_rsc_to_load.Count == 0) return;
-		object asset = fgGame.Get.TryLoadContent<object>(_content, _rsc_to_load[0]);
-		// The item is dropped whether or not it loaded; the result is discarded because the
+		fgGame.Get.TryLoadContent<object>(_content, _rsc_to_load[0]);
+		// The item is dropped whether or not it loaded; the result is not kept because the
 		// ContentManager keeps loaded assets cached.
 		_rsc_to_load.RemoveAt(0);
 	}

@@ -365,7 +365,7 @@ namespace velralix
         {
             fgDebug.Get.DrawRectangle(rectangle, outline_color, m, b_batch);
             Rectangle rec_fill = rectangle;
-            rec_fill.Width = (int)((float)(rec_fill.Width) * pct_filled);
+            rec_fill.Width = (int)(rec_fill.Width * pct_filled);
             rec_fill.X = rec_fill.X + 1;
             rec_fill.Y = rec_fill.Y + 1;
             rec_fill.Height = rec_fill.Height - 1;
@@ -513,7 +513,7 @@ namespace velralix
 
             // Moves the first line up so the block is centred on pos; for three lines measuring 60
             // high in total, it moves up 60*2/3/2 = 20.
-            pos.Y -= (int)(size.Y * (strings.Length - 1.0f) / (float)strings.Length / 2.0f);
+            pos.Y -= (int)(size.Y * (strings.Length - 1.0f) / strings.Length / 2.0f);
 
             if (b_call_begin == true)
             {

@@ -505,22 +505,21 @@ namespace velralix
             {
                 ProfInfo pr = fgProfile.Get.BeginProf("DC.Prepare");
 
-                // b is the end of the shared range and e is its start. For keys spanning 0..10 and
-                // 2..8 this gives e = 2 and b = 8.
-                float   b = Math.Min(cx.Keys[curve_idx_end].Position,   cy.Keys[curve_idx_end].Position);
-                float   e = Math.Max(cx.Keys[curve_idx_start].Position, cy.Keys[curve_idx_start].Position);
+                // The range shared by both curves: for keys spanning 0..10 and 2..8 it is 2..8.
+                float   pos_end = Math.Min(cx.Keys[curve_idx_end].Position,   cy.Keys[curve_idx_end].Position);
+                float   pos_start = Math.Max(cx.Keys[curve_idx_start].Position, cy.Keys[curve_idx_start].Position);
 
                 Vector2 p_last = Vector2.Zero;
                 // 0 means one sample per key of cx. A count of 1 divides by zero and yields a NaN
                 // step.
                 int     nb_pts = pnb_pts == 0 ? cx.Keys.Count : pnb_pts; // number of points to draw
                 // For example, range 2..8 with 4 points gives step 2 and samples at 2, 4, 6 and 8.
-                float   step = (b - e) / (nb_pts - 1); // num segments is 1 less than num points
+                float   step = (pos_end - pos_start) / (nb_pts - 1); // num segments is 1 less than num points
 
                 int     s = 0;
                 for (s = 0; s < nb_pts; ++s)
                 {
-                    float t = step * s + e;
+                    float t = step * s + pos_start;
                     Vector2 p = new Vector2(cx.Evaluate(t), cy.Evaluate(t));
 
                     // Zero is used as the "no previous point" marker. A sampled point exactly at

@@ -131,8 +131,8 @@ namespace velralix
             // Cosine over 0..PI falls from 1 to -1, slow at both ends and fast in the middle.
             // Example: val halfway through the source range gives theta PI/2, cos 0, which maps to
             // the midpoint of dst.
-            float sinTheta = (float)Math.Cos(inTheta);
-            float newValue = fgMath.Lerp(sinTheta, 1, -1, dst_start, dst_end);
+            float cosTheta = (float)Math.Cos(inTheta);
+            float newValue = fgMath.Lerp(cosTheta, 1, -1, dst_start, dst_end);
             return newValue;
         }
 
@@ -301,9 +301,9 @@ namespace velralix
         /// <returns>The angle between the two vectors</returns>
         public static float AngleBetweenVectors(Vector2 v1, Vector2 v2)
         {
-            float a = (float)v1.Length();
-            float b = (float)v2.Length();
-            float c = (float)(v1 - v2).Length();
+            float a = v1.Length();
+            float b = v2.Length();
+            float c = (v1 - v2).Length();
 
             // Law of cosines: the cosine of the angle comes from the three side lengths, and the
             // result is unsigned, from 0 to PI. Neither vector may have zero length, since a * b
@@ -338,8 +338,8 @@ namespace velralix
         public static Vector2 RotatePoint(Vector2 point, float angle)
         {
             // taken from http://gamedev.stackexchange.com/questions/86755/how-to-calculate-corner-positions-marking-a-polygon-around-a-sprite
-            float sin = (float)Math.Sin((float)angle);
-            float cos = (float)Math.Cos((float)angle);
+            float sin = (float)Math.Sin(angle);
+            float cos = (float)Math.Cos(angle);
 
             //assumes point is normalized
             return new Vector2(point.X * cos - point.Y * sin,   // X coordinate

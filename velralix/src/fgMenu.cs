@@ -259,11 +259,11 @@ namespace velralix
 				// Center moves a line left by half its width: Pos.X 100 and end 300 give -100.
 				// Right moves by the full width less the Spacing that each plain segment's advance
 				// adds at its end.
-				shitf_in_x = -(int)((int)end_position - Pos.X) / 2;
+				shitf_in_x = -(int)(end_position - Pos.X) / 2;
 			}
 			else if (TextAlignment == TextAlignment.Right)
 			{
-				shitf_in_x = -(int)((int)end_position - Pos.X - GetFont().Spacing);
+				shitf_in_x = -(int)(end_position - Pos.X - GetFont().Spacing);
 			}
 			for (int i = cur_line_start; i < _colored_text.Count; i++)
 			{

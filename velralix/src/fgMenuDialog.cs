@@ -115,7 +115,7 @@ namespace velralix
 				// subclasses are shared by reference with the source dialog, so state changed on
 				// one dialog's buttons shows up in the other.
 				if ( src.Items[i].GetType() == typeof( fgMenuText ) )
-					Items.Add( new fgMenuText( (fgMenuText)( src.Items[i] ) ) );
+					Items.Add( new fgMenuText( src.Items[i] ) );
 				else
 					Items.Add( src.Items[i] );
 			}
@@ -152,13 +152,13 @@ namespace velralix
 			LoadBackgroundTexture();
 			for ( int i = 0; i < Items.Count; ++i )
 			{
-				fgMenuButton btn = ( fgMenuButton )( Items[i] as fgMenuButton );
+				fgMenuButton btn = Items[i] as fgMenuButton;
 				if ( btn != null )
 				{
 					btn.LoadContent();
 					for ( int j = i + 1; j < Items.Count; ++j )
 					{
-						fgMenuButton btn2 = ( fgMenuButton )( Items[j] as fgMenuButton );
+						fgMenuButton btn2 = Items[j] as fgMenuButton;
 						if ( btn2 != null && btn.Pos.Y == btn2.Pos.Y )
 						{
 							// If any two buttons share a row, wrap-around on up/down is turned off
