@@ -40,7 +40,7 @@ namespace swg18Shared
 				BearTypeFrequency[i] = 1f / BearTypeFrequency.Length;
 				// Only NORMAL and TURNING_HEAD start at 0.5 each, so the default bear weights sum
 				// to 1 and every other bear variant is off.
-				BearTypeFrequency[i] = ((i == 0) || (i == 5)) ? 0.5f : 0;
+				BearTypeFrequency[i] = ((i == (int)BearType.NORMAL) || (i == (int)BearType.TURNING_HEAD)) ? 0.5f : 0;
 			}
 
 			for (int i = 0; i < TrollTypeFrequency.Length; ++i)

@@ -12,8 +12,8 @@ namespace velralix
         static GraphicsDeviceManager _device;
         static int _width = 1280;
         static int _height = 720;
-        static int _virtual_width = 1280;
-        static int _virtual_height = 720;
+        static int _virtual_width = fgGame.ScreenWidth;
+        static int _virtual_height = fgGame.ScreenHeight;
 
         public static void Init(ref GraphicsDeviceManager device)
         {

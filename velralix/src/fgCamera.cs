@@ -146,7 +146,7 @@ public class fgCamera : fgManager
 
     public Vector2 TopLeft { get { return ScreenToWorld(new Vector2(0, 0)); } }
 
-    public Vector2 BottomRight { get { return ScreenToWorld(new Vector2(1280 - 1, 720 - 1)); } }
+    public Vector2 BottomRight { get { return ScreenToWorld(new Vector2(fgGame.ScreenWidth - 1, fgGame.ScreenHeight - 1)); } }
     
     public fgCamera()
     {
@@ -167,7 +167,7 @@ public class fgCamera : fgManager
         // Moves the target from the screen center to the top-left corner of the view.
         // _ComputeFocusFromWorld then adds the same offset back, so wish_focus equals the target.
         t -= new Vector2(0.5f, 0.5f) * 
-            new Vector2(1280, 720) / _zoom;
+            new Vector2(fgGame.ScreenWidth, fgGame.ScreenHeight) / _zoom;
 
         Vector2 wish_focus;
         
@@ -224,7 +224,7 @@ public class fgCamera : fgManager
 
         _matrix *= Matrix.CreateScale(_zoom);
 
-        _matrix *= Matrix.CreateTranslation(1280 / 2, 720 / 2, 0);
+        _matrix *= Matrix.CreateTranslation(fgGame.ScreenWidth / 2, fgGame.ScreenHeight / 2, 0);
         
 		// The inverse is cached so ScreenToWorld costs one transform. Both matrices are only
 		// current after Update has run.
@@ -267,7 +267,7 @@ public class fgCamera : fgManager
 
 	private Vector2 _ComputeFocusFromWorld(Vector2 wrld)
 	{
-        return wrld + new Vector2(0.5f, 0.5f) * new Vector2(1280, 720) / _zoom;
+        return wrld + new Vector2(0.5f, 0.5f) * new Vector2(fgGame.ScreenWidth, fgGame.ScreenHeight) / _zoom;
     }
 
 	/// <summary>
@@ -337,13 +337,13 @@ public class fgCamera : fgManager
             if (m.X < 0)
                 _dbg_move.X -= delta_time * vel;
 
-            if (m.X > 1280)
+            if (m.X > fgGame.ScreenWidth)
                 _dbg_move.X += delta_time * vel;
 
             if (m.Y < 0)
                 _dbg_move.Y -= delta_time * vel;
 
-            if (m.Y > 720)
+            if (m.Y > fgGame.ScreenHeight)
                 _dbg_move.Y += delta_time * vel;
 
             _zoom += fgInput.Get.ScrollWheelMovement * 0.005f;

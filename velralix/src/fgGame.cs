@@ -14,10 +14,9 @@ namespace velralix
     public abstract class fgGame : Game
     {
         /// <summary>
-        /// Screen rectangle used for the virtual resolution, back buffer and safe area; it is kept
-        /// in step with ScreenWidth and ScreenHeight by hand, so change all three together.
+        /// Screen rectangle used for the virtual resolution, back buffer and safe area.
         /// </summary>
-        static Rectangle _screen_size = new Rectangle(0, 0, 1280, 720);
+        static Rectangle _screen_size = new Rectangle(0, 0, ScreenWidth, ScreenHeight);
         public const int ScreenWidth = 1280;
         public const int ScreenHeight = 720;
         GraphicsDeviceManager _graphics;
@@ -38,7 +37,7 @@ namespace velralix
         /// <summary>
         /// Fixed step of 1/60 s, independent of the measured frame time passed to PostDraw.
         /// </summary>
-        static public float FrameTime = 0.016666668f;
+        static public float FrameTime = 1f / 60f;
 
         public bool ClearScreen = true;
 
@@ -261,8 +260,7 @@ namespace velralix
         {
             try
             {
-                T obj = content.Load<T>(resource_name);
-                return obj;
+                return content.Load<T>(resource_name);
             }
             catch (ContentLoadException)
             {

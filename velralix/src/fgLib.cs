@@ -59,8 +59,8 @@ namespace velralix
 
 			// Exponential average with weight 0.05 on the new sample. A steady 10 ms climbs from 0
 			// to about 6 ms after 18 frames (1 - 0.95^18 ≈ 0.6).
-			_smooth_frame_start_ms = 0.95f * _smooth_frame_start_ms + 0.050000012f * _frame_start_ms;
-			_smooth_frame_end_ms = 0.95f * _smooth_frame_end_ms + 0.050000012f * _frame_end_ms;
+			_smooth_frame_start_ms = 0.95f * _smooth_frame_start_ms + (1f - 0.95f) * _frame_start_ms;
+			_smooth_frame_end_ms = 0.95f * _smooth_frame_end_ms + (1f - 0.95f) * _frame_end_ms;
 		}
 	}
 
@@ -191,7 +191,7 @@ namespace velralix
 				}
 				if (!Light)
 				{
-					fgDebug.Get.DrawFillRectangle(new Rectangle(XLeftPos, YTopPos, 0x1c2, displayed * YSpace), Color.White, false);
+					fgDebug.Get.DrawFillRectangle(new Rectangle(XLeftPos, YTopPos, 450, displayed * YSpace), Color.White, false);
 				}
 				foreach (KeyValuePair<string, ProfInfo> item in this.Dict)
 				{
