@@ -56,9 +56,9 @@ namespace valdaria
 
 		public GMGame()
 		{
-			_last_frame_slap_pressed = new bool[4] { false, false, false, false };
+			_last_frame_slap_pressed = new bool[(int)Zone.NB_ZONES] { false, false, false, false };
 			_sol_spawnable = new Spawnable[5];
-			_grade_sprites = new fgDrawSprite[7];
+			_grade_sprites = new fgDrawSprite[(int)Grade.COUNT];
 
 			_this = this;
 			AddManager(_bg = new Background());
@@ -113,10 +113,10 @@ namespace valdaria
 			SpawnerConfig sc = null;
 
 			// Level -1 (no level chosen) gets an empty config and no start screen. The tutorial
-			// (0) gets the start screen but a null config.
+			// gets the start screen but a null config.
 			if (level != -1)
 			{
-				if (level != 0)
+				if (level != (int)Levels.TUTORIAL)
 				{
 					sc = Content.Load<swg18Shared.SpawnerConfig>("lvl/" + level);
 				}
@@ -138,7 +138,7 @@ namespace valdaria
 			_score.StartGame();
 			_spawner.StartGame(sc, diff);
 
-			if (level == 0)
+			if (level == (int)Levels.TUTORIAL)
 				_tutorial.StartGame();
 
 			_eol_opened		= false;
@@ -217,8 +217,8 @@ namespace valdaria
 								sol_bear.SpawnTime += delta_time;
 								// Cycles the preview's zone once per second through the four
 								// zones: SpawnTime 5.3 gives 5 % 4 = 1.
-								int tiou = (int)sol_bear.SpawnTime % 4;
-								sol_bear.LostBearZone = (Zone)tiou;
+								int zone_id = (int)sol_bear.SpawnTime % (int)Zone.NB_ZONES;
+								sol_bear.LostBearZone = (Zone)zone_id;
 							}
 						}
 					}
@@ -341,9 +341,9 @@ namespace valdaria
 				// with variable frame times. This test must run before _time_eol_opened is
 				// advanced below.
 				bool grade_spawn_now = _time_eol_opened < 1.75f && _time_eol_opened + delta_time >= 1.75f;
-				bool grade_show_time = _time_eol_opened < 2.5f && _time_eol_opened + delta_time >= 2.5f;
+				bool score_show_now = _time_eol_opened < 2.5f && _time_eol_opened + delta_time >= 2.5f;
 
-				if (grade_spawn_now || grade_show_time)
+				if (grade_spawn_now || score_show_now)
 				{
 					Game1.Get.PlaySoundUI("slap_hard_0");
 				}
@@ -378,8 +378,7 @@ namespace valdaria
 		{
 			dlg.SetVariable("m_Score", ls.Score);
 
-			int onlineRank = 0;
-			onlineRank = Game1.Get.TopScoreListContainer.getGamertagRank((int)Game1.Get.Save.CurGame.Difficulty, fgPlayers.PlayersList[0].Name);
+			int onlineRank = Game1.Get.TopScoreListContainer.getGamertagRank((int)Game1.Get.Save.CurGame.Difficulty, fgPlayers.PlayersList[0].Name);
 
 			// A rank of 0 or less means no ranking, and a blank is shown instead.
 			dlg.SetVariable("m_OnlineRank", onlineRank > 0 ? "#" + onlineRank.ToString() : " ");
@@ -397,8 +396,7 @@ namespace valdaria
 			// The score shown is the cumulative session score, not the level's own score.
 			dlg.SetVariable("m_Score", ls2.Score);
 
-			int onlineRank = 0;
-			onlineRank = Game1.Get.TopScoreListContainer.getGamertagRank((int)Game1.Get.Save.CurGame.Difficulty, fgPlayers.PlayersList[0].Name);
+			int onlineRank = Game1.Get.TopScoreListContainer.getGamertagRank((int)Game1.Get.Save.CurGame.Difficulty, fgPlayers.PlayersList[0].Name);
 
 			dlg.SetVariable("m_OnlineRank", onlineRank > 0 ? "#" + onlineRank.ToString() : " ");
 			
@@ -421,7 +419,7 @@ namespace valdaria
 
 		private void _CheckInput(float delta_time)
 		{
-			for (int i = 0; i < 4; ++i)
+			for (int i = 0; i < (int)Zone.NB_ZONES; ++i)
 			{
 				List<Spawnable> spawnables = _spawner.ListZone[i];
 				// Sorting by SpawnOutTime puts the one due to leave first at the front. The feed
@@ -438,12 +436,12 @@ namespace valdaria
 				case Zone.SOUTH: button = Buttons.A; isSlapPressed = stick.Y < -0.6f; break;
 				case Zone.WEST:  button = Buttons.X; isSlapPressed = stick.X < -0.6f; break;
 				}
-				bool isTouchPressed = isSlapPressed;
+				bool isSlapHeld = isSlapPressed;
 				// Edge detection: a slap counts only on the frame the stick first passes 0.6, so
 				// holding the stick does not repeat slaps. The raw state is kept so the next frame
 				// can compare against it.
 				isSlapPressed = isSlapPressed && !_last_frame_slap_pressed[i];
-				_last_frame_slap_pressed[i] = isTouchPressed;
+				_last_frame_slap_pressed[i] = isSlapHeld;
 
 				bool pressed = fgInput.Get.IsButtonPressed(button);
 				bool held = fgInput.Get.IsButtonDown(button);
@@ -514,16 +512,16 @@ namespace valdaria
 
 				if (isSlapPressed)
 				{
-					bool pressed2 = false;
+					bool slapped = false;
 
 					// Slapping tries positive targets before negative ones. A slap that hits
 					// nothing counts as useless.
 					for (int j = 0; j < spawnables.Count; ++j)
 					{
-						if (spawnables[j].SlapIfPositive()) { pressed2 = true; break; }
+						if (spawnables[j].SlapIfPositive()) { slapped = true; break; }
 					}
 
-					if (!pressed2)
+					if (!slapped)
 					{
 						bool negative = false;
 
@@ -599,21 +597,21 @@ namespace valdaria
 						// value carried over.
 						Game1.Get.Save.CurGame = new SessionSave();
 						Game1.Get.Save.CurGame.Difficulty = diff;
-						StartGame(1, Game1.Get.Save.CurGame.Difficulty);
+						StartGame((int)Levels.LEVEL_1, Game1.Get.Save.CurGame.Difficulty);
 					}
 					break;
 
 				case "resume": _Pause(false); sender.Close(); break;
-				case "mainmenu": Game1.Get.SetGameModeId(2); break;
+				case "mainmenu": Game1.Get.SetGameModeId(Game1.GAME_MODE_MAINMENU); break;
 				case "eol_mainmenu":
 					if (_time_eol_opened > EOL_TOTAL_TIME)
 					{
-						Game1.Get.SetGameModeId(2);
+						Game1.Get.SetGameModeId(Game1.GAME_MODE_MAINMENU);
 					}
 					break;
 				case "start_game": sender.Close(); break;
-				case "rankings": sender.Close(); Game1.Get.SetGameModeId(3); break;
-				case "eol_rankings": if (_time_eol_opened > EOL_TOTAL_TIME) { sender.Close(); Game1.Get.SetGameModeId(3); } break;
+				case "rankings": sender.Close(); Game1.Get.SetGameModeId(Game1.GAME_MODE_RANKINGS); break;
+				case "eol_rankings": if (_time_eol_opened > EOL_TOTAL_TIME) { sender.Close(); Game1.Get.SetGameModeId(Game1.GAME_MODE_RANKINGS); } break;
 				case "eol_next":
 					if (_time_eol_opened > EOL_TOTAL_TIME)
 					{
@@ -653,8 +651,8 @@ namespace valdaria
 			
 			_sol.SetVariable("m_Texture", " ");
 
-			_sol.FindItemById("LevelX").Visible = level != 0;
-			_sol.FindItemById("Tutorial").Visible = level == 0;
+			_sol.FindItemById("LevelX").Visible = level != (int)Levels.TUTORIAL;
+			_sol.FindItemById("Tutorial").Visible = level == (int)Levels.TUTORIAL;
 			_sol.FindItemById("LevelX").Color = fgInterface.Get.TextHighlightColor2;
 			_sol.FindItemById("Tutorial").Color = fgInterface.Get.TextHighlightColor2;
 
@@ -811,7 +809,7 @@ namespace valdaria
 
 			// Maps x across the 1280 px safe width to a pan of -1 to 1: x=0 gives -1, x=640 gives
 			// 0, x=1280 gives 1.
-			float pan = ((((float)x) / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
+			float pan = ((x / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
 
 			Game1.Get.PlaySound(sound_name, 1f, 0f, pan, false);
 		}
@@ -823,14 +821,14 @@ namespace valdaria
 			string sound_name = (show ? "snd/app" : "snd/dis");
 			sound_name += fgMath.RangeRand(0, nb - 1);
 
-			float pan = ((((float)x) / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
+			float pan = ((x / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
 
 			Game1.Get.PlaySound(sound_name, 0.7f, 0f, pan, false);
 		}
 
 		public void PlaySound(string sound_name, Spawnable s, float volume)
 		{
-			float pan = ((((float)s.GetSpawnPosition(true).X) / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
+			float pan = ((s.GetSpawnPosition(true).X / SCREEN_SAFE_WIDTH) - 0.5f) * 2f;
 
 			Game1.Get.PlaySound("snd/" + sound_name, volume, 0f, pan, false);
 		}

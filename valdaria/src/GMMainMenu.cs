@@ -299,7 +299,6 @@ namespace valdaria
             switch (_cur_state)
             {
                 case EStates.ALL_RES_LOADING:
-                    float al = fgMath.Lerp(_time_in_cur_state, 0, _time_press_start_fade_in_end, 0.0f, 1.0f);
                     Texture2D bg = Content.Load<Texture2D>("dlg/pelnovik");
                     sb.Begin();
                     Vector2 pos = fgGame.ScreenCenterVector - new Vector2(bg.Width * 0.5f, bg.Height*0.5f);
@@ -315,7 +314,7 @@ namespace valdaria
                         // Pulses between 0.2 and 1.0 with a period of about 1.14 s (2π/5.5). At
                         // the end of the fade the cosine term is 1, so the alpha starts at 1.0
                         // with no jump.
-                        l_al = (float)Math.Cos((double)((_time_in_cur_state - _time_press_start_fade_in_end) * 5.5f)) * 0.4f + 0.6f;
+                        l_al = (float)Math.Cos((_time_in_cur_state - _time_press_start_fade_in_end) * 5.5f) * 0.4f + 0.6f;
                     }
                     else
                         l_al = fgMath.Lerp(_time_in_cur_state, 0, _time_press_start_fade_in_end, 0.0f, 1.0f);
@@ -357,7 +356,7 @@ namespace valdaria
             {
                 case "rankings":
                     sender.Close();
-                    Game1.Get.SetGameModeId(3);
+                    Game1.Get.SetGameModeId(Game1.GAME_MODE_RANKINGS);
                     break;
                 case "cancel_resume":
                     sender.Close();
@@ -402,7 +401,7 @@ namespace valdaria
                     sender.Close();
                     // Resuming starts at CurrentLevel + 1, e.g. a saved 2 plays level id 3.
                     GMGame.CurLevelId = Game1.Get.Save.CurGame.CurrentLevel+1;
-                    fgGame.Get.SetGameModeId(0);
+                    fgGame.Get.SetGameModeId(Game1.GAME_MODE_GAME);
                     break;
                 case "quit":
                     Game1.Get.ExitGame();
@@ -424,14 +423,13 @@ namespace valdaria
             {
                 case "play":
                     sender.Close();
-                    // Level id 0 is used when the tutorial is on, otherwise play starts at level
-                    // id 1.
-                    GMGame.CurLevelId = _tutorial_on == true ? 0 : 1;
+                    // The tutorial is played when it is on, otherwise play starts at level 1.
+                    GMGame.CurLevelId = _tutorial_on == true ? (int)Levels.TUTORIAL : (int)Levels.LEVEL_1;
                     // The current session is replaced by a new one, and the chosen difficulty is
                     // set on it afterwards.
                     Game1.Get.Save.CurGame = new SessionSave();
                     Game1.Get.Save.CurGame.Difficulty = _difficulty;
-                    fgGame.Get.SetGameModeId(0);
+                    fgGame.Get.SetGameModeId(Game1.GAME_MODE_GAME);
                     break;
                 case "tuto":
                 // Both directions toggle, since the option has only two values.
@@ -468,7 +466,7 @@ namespace valdaria
         {
             // Only these buttons count. A button outside this list neither advances nor breaks the
             // code.
-            Buttons[] keyseys = new Buttons[] {
+            Buttons[] watched_buttons = new Buttons[] {
                 Buttons.A, Buttons.B, Buttons.Back, Buttons.DPadDown, Buttons.DPadLeft, Buttons.DPadRight, Buttons.DPadUp,
                 Buttons.LeftShoulder, Buttons.LeftStick, Buttons.LeftTrigger, Buttons.RightShoulder, Buttons.RightStick,
                 Buttons.RightTrigger, Buttons.Start , Buttons.X, Buttons.Y
@@ -480,7 +478,7 @@ namespace valdaria
                 reset_cheat = true;
             if (reset_cheat == false)
             {
-                foreach (var key in keyseys)
+                foreach (var key in watched_buttons)
                 {
                     if (fgInput.Get.IsButtonPressed(key))
                     {
@@ -727,7 +725,7 @@ namespace valdaria
                 _cur_fpf++;
                 // Animation steps once every three updates, so its speed follows the frame rate
                 // rather than time.
-                if (_cur_fpf >= 3)
+                if (_cur_fpf >= Game1.FPF)
                 {
                     _cur_fpf = 0;
                     _cur_bird_frame = (_cur_bird_frame + 1) % _total_frames;

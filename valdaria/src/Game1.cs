@@ -70,9 +70,9 @@ public class Game1 : fgGame {
 	}
 
 	public Game1() {
-		// Two lists, matching the two boards filled in _FillDefaultLeaderboards and the two
+		// One list per difficulty, matching the boards filled in _FillDefaultLeaderboards and the
 		// BestScore slots read in LoadedCbk.
-		TopScoreListContainer = new TopScoreListContainer(2, 100);
+		TopScoreListContainer = new TopScoreListContainer((int)Difficulty.NB_DIF, 100);
 		// Must be set before the rest of the constructor, because later steps reach this instance
 		// through Get.
 		_this = this;
@@ -102,22 +102,20 @@ public class Game1 : fgGame {
 		}
 
 	public override fgGameMode CreateGameMode(int gmid) {
-		int		b;
-		b = gmid;
 		{
-		if ( b==GAME_MODE_GAME ) {
+		if ( gmid==GAME_MODE_GAME ) {
 			return new GMGame();
 		}
 		}
 		{
 		// The interface editor mode has no screen, and an unknown id also yields null.
-		if ((b == GAME_MODE_INTERFACE_EDITOR)) {
+		if (gmid == GAME_MODE_INTERFACE_EDITOR) {
 			return null;
 		} else {
-			if ((b == GAME_MODE_MAINMENU)) {
+			if (gmid == GAME_MODE_MAINMENU) {
 				return new GMMainMenu();
 			} else {
-				if ((b == GAME_MODE_RANKINGS)) {
+				if (gmid == GAME_MODE_RANKINGS) {
 					return new GMRankings();
 				} else {
 					return null;
@@ -161,11 +159,11 @@ public class Game1 : fgGame {
 							};
 		// Fills both leaderboards with ten entries each, dropping by a fixed step: board 0 goes
 		// 45000, 40500 ... 4500 and board 1 goes 65000, 58500 ... 6500.
-		for (int i = 0; i < 2; ++i) {
+		for (int i = 0; i < (int)Difficulty.NB_DIF; ++i) {
 			int s = scores[i];
 			for (int j = 0; j < 10; ++j) {
 				// The last argument runs from 15 for the first entry down to 6 for the tenth.
-				Get.TopScoreListContainer.addEntry(i, new TopScoreEntry(users[j], s - j * scoresDiff[i], (char)(15 - j)));
+				Get.TopScoreListContainer.addEntry(i, new TopScoreEntry(users[j], s - j * scoresDiff[i], 15 - j));
 				}
 			}
 		}
@@ -232,7 +230,7 @@ public class Game1 : fgGame {
 			if (o != null) {
 				_save = (Save)o;
 			}
-			for (int i = 0; i < 2; ++i) {
+			for (int i = 0; i < (int)Difficulty.NB_DIF; ++i) {
 				_save.BestScore[i].LoadFrom(_save.BestScore[i]);
 			}
 			_save.CurGame.LoadFrom(_save.CurGame);

@@ -158,7 +158,7 @@ namespace valdaria
                 case "right": _table_id = (_table_id < GetNbTables() - 1 ? _table_id + 1 : 0); _SetFocus(EFocus.ME); _FillVars(); return true;
 
                 // Closes the dialog before switching game mode.
-                case "back":  _dialog.Close(); Game1.Get.SetGameModeId(2); return true;
+                case "back":  _dialog.Close(); Game1.Get.SetGameModeId(Game1.GAME_MODE_MAINMENU); return true;
             }
             return false;
         }

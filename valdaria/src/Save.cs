@@ -22,7 +22,7 @@ namespace valdaria
 		/// <summary>
 		/// Indexed by the Difficulty value.
 		/// </summary>
-		public SessionSave[] BestScore = new SessionSave[2];
+		public SessionSave[] BestScore = new SessionSave[(int)Difficulty.NB_DIF];
 
 		public SessionSave CurGame = new SessionSave();
 

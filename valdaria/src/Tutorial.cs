@@ -198,7 +198,7 @@ namespace valdaria
 
 				case "mainmenu":
 					sender.Close(true);
-					Game1.Get.SetGameModeId(2);
+					Game1.Get.SetGameModeId(Game1.GAME_MODE_MAINMENU);
 					return true;
 			}
 
