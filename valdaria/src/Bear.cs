@@ -272,8 +272,8 @@ namespace valdaria
                     int tick = (int)((_time_eating + fgGame.FrameTime*0.5f) / fgGame.FrameTime);
                     tick /= 6;
 
-                    int len = tick % 4;
-                    switch (len)
+                    int step = tick % 4;
+                    switch (step)
                     {
                         case 0:
                         case 2:
@@ -370,16 +370,17 @@ namespace valdaria
                     new Microsoft.Xna.Framework.Rectangle(dsn.SourceUV.Left, dsn.SourceUV.Top + h, dsn.SourceUV.Width, dsn.SourceUV.Height - h),
                     c);
 
-                BearHead head1 = HeadSprite;
-                if (head1 != BearHead.NONE)
+                BearHead head = HeadSprite;
+                if (head != BearHead.NONE)
                 {
-                    fgDrawSprite dsh = Spawner.Get.BearHeads[(int)(head1)];
-                    // Draws only the part of the head below the split row; off5 is the head's top
-                    // row in the body's rows, so the crop starts at head row h-off5, or at its top.
-                    int off3 = (int)(p.Y + head_offset.Y - dsh.Height * 0.5f);
-                    int off4 = (int)(p.Y - ds.Height);
-                    int off5 = off3 - off4;
-                    int crop = Math.Max(h - off5, 0);
+                    fgDrawSprite dsh = Spawner.Get.BearHeads[(int)(head)];
+                    // Draws only the part of the head below the split row; head_top_row is the
+                    // head's top row in the body's rows, so the crop starts at head row
+                    // h-head_top_row, or at its top.
+                    int head_top_y = (int)(p.Y + head_offset.Y - dsh.Height * 0.5f);
+                    int body_top_y = (int)(p.Y - ds.Height);
+                    int head_top_row = head_top_y - body_top_y;
+                    int crop = Math.Max(h - head_top_row, 0);
                     if (dsh.SourceUV.Height - crop > 0)
                     {
                         sb.Draw(dsh.GetTexture(),
@@ -391,9 +392,7 @@ namespace valdaria
             }
             else
             {
-                BearType bt = Type;
-
-                fgDrawSprite ds = Spawner.Get.GetBearSprite((int)bt, out head_offset);
+                fgDrawSprite ds = Spawner.Get.GetBearSprite((int)Type, out head_offset);
                 ds.DrawCenteredRotated(sb, p - new Vector2(0, ds.Height * 0.5f), 0.0f, c);
 
                 int zid, offy;
@@ -405,7 +404,7 @@ namespace valdaria
                     {
                         // Starving lost bears use the map sprite four slots after the one for
                         // their zone, drawn 20 px lower instead of 15.
-                        zid += 4;
+                        zid += (int)Zone.NB_ZONES;
                         offy = 20;
                     }
                     Spawner.Get.MapSprites[zid].DrawCenteredRotated(sb, p - new Vector2(0, (ds.Height * 0.5f - offy)), 0.0f, c);

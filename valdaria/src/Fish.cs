@@ -47,7 +47,7 @@ namespace valdaria
           float angle = fgMath.Lerp (_time_active, 0, _time_active_total, (float)Math.PI / 2f, -(float)Math.PI / 2f);
           // The angle sweeps from π/2 to -π/2, so |cos| goes 0 → 1 → 0. At half the jump the angle
           // is 0 and Y = 386 - 20 = 366, the peak.
-          float cosx = (float)Math.Abs (Math.Cos ((double)angle));
+          float cosx = (float)Math.Abs (Math.Cos (angle));
           _cur_pos.Y = _start_pos.Y - 20 * cosx;
           // Over the same duration, a small jump turns half a revolution (π) and a big jump turns
           // one and a half (3π).

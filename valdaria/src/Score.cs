@@ -36,7 +36,7 @@ namespace valdaria
 
 		int UIWidth = -1;
 
-		float[] _pot_anim_time = new float[4];
+		float[] _pot_anim_time = new float[(int)Zone.NB_ZONES];
 
 		string _level_text;
 
@@ -62,11 +62,11 @@ namespace valdaria
 			_clock_needle = new fgDrawSprite(_texture, new Rectangle(639, 0, 24, 85), new Vector2(12, 12));
 
 			// UIWidth is the screen strip to the right of the play background.
-			UIWidth = 1280 - GMGame.Get.Background.TextureWidth;
+			UIWidth = fgGame.ScreenWidth - GMGame.Get.Background.TextureWidth;
 
 			ClockPosTexture = new Vector2(clock_rect.Center.X, clock_rect.Center.Y);
-			// The clock is placed in screen space relative to the panel drawn at 1280 - UIWidth.
-			ClockPosScreen = new Vector2(clock_rect.Center.X - UIWidth + 1280 - UIWidth, clock_rect.Center.Y);
+			// The clock is placed in screen space relative to the panel drawn at ScreenWidth - UIWidth.
+			ClockPosScreen = new Vector2(clock_rect.Center.X - UIWidth + fgGame.ScreenWidth - UIWidth, clock_rect.Center.Y);
 		}
 
 		public void FeedPressed(int iz)
@@ -370,7 +370,7 @@ namespace valdaria
 			SpriteBatch sb = fgGame.Get.SpriteBatch;
 
 			sb.Begin();
-			sb.Draw(this._texture, new Vector2(1280 - UIWidth, 0),
+			sb.Draw(this._texture, new Vector2(fgGame.ScreenWidth - UIWidth, 0),
 				new Rectangle(0, 0, UIWidth, this._texture.Height), Color.White);
 			sb.End();
 
@@ -407,7 +407,7 @@ namespace valdaria
 			this._clock_needle.DrawCenteredRotated(sb, this.ClockPosScreen, level_clock - fgMath.PI, Color.White);
 
 			// Feeding pots anim
-			for (c = 0; c < 4; c++)
+			for (c = 0; c < (int)Zone.NB_ZONES; c++)
 			{
 				Vector2[] PotPositions = { new Vector2(106, 446), new Vector2(153, 492), new Vector2(104, 527), new Vector2(41, 488) };
 
@@ -419,7 +419,7 @@ namespace valdaria
 				}
 
 				Spawner.Get.Pots[c].DrawCenteredRotatedScaled(sb,
-					PotPositions[c] + new Vector2(1280 - UIWidth, 0), 0, Color.White, scale);
+					PotPositions[c] + new Vector2(fgGame.ScreenWidth - UIWidth, 0), 0, Color.White, scale);
 			}
 
 			sb.End();
@@ -472,7 +472,7 @@ namespace valdaria
 				}
 			}
 
-			Game1.Get.TopScoreListContainer.addEntry((int)Game1.Get.Save.CurGame.Difficulty, new TopScoreEntry(fgPlayers.PlayersList[0].Name, Game1.Get.Save.CurGame.CumulatedLevelSave.Score, (char)GMGame.CurLevelId) );
+			Game1.Get.TopScoreListContainer.addEntry((int)Game1.Get.Save.CurGame.Difficulty, new TopScoreEntry(fgPlayers.PlayersList[0].Name, Game1.Get.Save.CurGame.CumulatedLevelSave.Score, GMGame.CurLevelId) );
 
 			fgLogger.Log("SaveLevel" + _cur_level.ToString());
 

@@ -16,9 +16,9 @@ namespace valdaria
   {
     public List<Spawnable> List = new List<Spawnable> ();
     /// <summary>
-    /// Four zones, matching the RangeRand(0, 3) zone picks below.
+    /// One list per zone, indexed by Zone.
     /// </summary>
-    public List<Spawnable>[] ListZone = new List<Spawnable>[4];
+    public List<Spawnable>[] ListZone = new List<Spawnable>[(int)Zone.NB_ZONES];
     public static Spawner Get = null;
     public static int SpriteWidth = 128; // in px
     public static int SpriteHeight = 192;
@@ -30,13 +30,13 @@ namespace valdaria
       _level_time = lt;
     }
 
-    private fgDrawSprite[] _bears = new fgDrawSprite[8];
-    private Vector2[] _bear_head_pos = new Vector2[8];
-    public fgDrawSprite[] BearHeads = new fgDrawSprite[16]; // originals + slaps
-    private fgDrawSprite[] _trolls = new fgDrawSprite[5];
-    private fgDrawSprite[] _trolls_over = new fgDrawSprite[5];
-    private Vector2[] _troll_head_pos = new Vector2[5];
-    public fgDrawSprite[] TrollHeads = new fgDrawSprite[12]; // originals + slaps
+    private fgDrawSprite[] _bears = new fgDrawSprite[(int)BearType.COUNT];
+    private Vector2[] _bear_head_pos = new Vector2[(int)BearType.COUNT];
+    public fgDrawSprite[] BearHeads = new fgDrawSprite[(int)BearHead.COUNT]; // originals + slaps
+    private fgDrawSprite[] _trolls = new fgDrawSprite[(int)TrollType.COUNT];
+    private fgDrawSprite[] _trolls_over = new fgDrawSprite[(int)TrollType.COUNT];
+    private Vector2[] _troll_head_pos = new Vector2[(int)TrollType.COUNT];
+    public fgDrawSprite[] TrollHeads = new fgDrawSprite[(int)TrollHead.COUNT]; // originals + slaps
 
     public fgDrawSprite GetBearSprite (int i, out Vector2 head_pos)
     {
@@ -61,7 +61,7 @@ namespace valdaria
 
       fgDebug.Get.AddDebugMenu (Keys.S, "Spawner", null, DebugDraw, false);
 
-      for (int i = 0; i < 4; ++i)
+      for (int i = 0; i < (int)Zone.NB_ZONES; ++i)
         ListZone [i] = new List<Spawnable> ();
     }
 
@@ -75,11 +75,10 @@ namespace valdaria
       base.LoadContent ();
 
       var tex = fgGame.Get.Content.Load<Texture2D> ("img/characters-01");
-      for (int i = 0; i < 8; ++i) {
-        var _anim_speed = 160;
-        var raw_anim_size_x = _anim_speed;
+      for (int i = 0; i < (int)BearType.COUNT; ++i) {
+        var raw_anim_size_x = 160;
         var raw_anim_size_y = 140;
-        _bears [i] = new fgDrawSprite (tex, new Rectangle (_anim_speed * i, 80, raw_anim_size_x, raw_anim_size_y));
+        _bears [i] = new fgDrawSprite (tex, new Rectangle (raw_anim_size_x * i, 80, raw_anim_size_x, raw_anim_size_y));
         // The default head offset is 0.75 * 140 = 105 px above the origin. Some frames are
         // overridden just below.
         _bear_head_pos [i] = new Vector2 (0, -(float)raw_anim_size_y * 0.75f);
@@ -89,12 +88,12 @@ namespace valdaria
       _bear_head_pos [3] = new Vector2 (0, -78);
       _bear_head_pos [6] = new Vector2 (3, -100);
       _bear_head_pos [7] = new Vector2 (3, -95);
-      for (int i = 0; i < 16; ++i) {
+      for (int i = 0; i < (int)BearHead.COUNT; ++i) {
         int width = 80;
         BearHeads [i] = new fgDrawSprite (tex, new Rectangle (width * i, 0, width, 80));
       }
 
-      for (int i = 0; i < 5; ++i) {
+      for (int i = 0; i < (int)TrollType.COUNT; ++i) {
         int w = 160, h = 140;
         _trolls [i] = new fgDrawSprite (tex, new Rectangle (w * i, 400, w, h));
         _troll_head_pos [i] = new Vector2 (-2, -(float)h * 0.91f);
@@ -102,7 +101,7 @@ namespace valdaria
       }
       // The other trolls get -0.91 * 140 = -127.4. Frame 4 sits higher.
       _troll_head_pos [4].Y = -144;
-      for (int i = 0; i < 12; ++i) {
+      for (int i = 0; i < (int)TrollHead.COUNT; ++i) {
         int width = 100;
         TrollHeads [i] = new fgDrawSprite (tex, new Rectangle (width * i, 240, width, 240 - 100));
       }
@@ -116,7 +115,7 @@ namespace valdaria
       MapSprites [5] = new fgDrawSprite (tex_no, new Rectangle (137, 120, 100, 90));
       MapSprites [6] = new fgDrawSprite (tex_no, new Rectangle (255, 122, 100, 90));
       MapSprites [7] = new fgDrawSprite (tex_no, new Rectangle (386, 121, 100, 90));
-      for (int i = 0; i < 4; ++i) {
+      for (int i = 0; i < (int)Zone.NB_ZONES; ++i) {
         Pots [i] = new fgDrawSprite (tex_no, new Rectangle (i * 46, 212, 46, 52));
       }
 
@@ -137,7 +136,7 @@ namespace valdaria
 
     public fgDrawSprite[] MapSprites = new fgDrawSprite[8]; // 0-3 bear, 4-7 troll
     public fgDrawSprite[] SlapCount = new fgDrawSprite[2]; // 1 / 4 - 2 / 4
-    public fgDrawSprite[] Pots = new fgDrawSprite[4];
+    public fgDrawSprite[] Pots = new fgDrawSprite[(int)Zone.NB_ZONES];
 
     /// <summary>
     /// A null config keeps the current List and only resets the clock.
@@ -195,7 +194,7 @@ namespace valdaria
     public void Clear ()
     {
       List.Clear ();
-      for (int i = 0; i < 4; ++i)
+      for (int i = 0; i < (int)Zone.NB_ZONES; ++i)
         ListZone [i].Clear ();
     }
 
@@ -258,26 +257,26 @@ namespace valdaria
           int nb_animals_remaining = estimate_nb - nb_troll;
 
           // compute the frequency % of each type of animal (one table since values will update, we work on the desired count)
-          float[] recap_frequencies = new float[8 + 5];
-          for (int b = 0; b < 8; ++b) {
+          float[] recap_frequencies = new float[(int)BearType.COUNT + (int)TrollType.COUNT];
+          for (int b = 0; b < (int)BearType.COUNT; ++b) {
             recap_frequencies [b] = nb_animals_remaining * last_state.BearTypeFrequency [b];
           }
-          for (int t = 0; t < 5; ++t) {
-            recap_frequencies [t + 8] = nb_troll * last_state.TrollTypeFrequency [t];
+          for (int t = 0; t < (int)TrollType.COUNT; ++t) {
+            recap_frequencies [t + (int)BearType.COUNT] = nb_troll * last_state.TrollTypeFrequency [t];
           }
           int[] recap_count = new int[recap_frequencies.Length];
 
           // distribute proportionally the number of each animals according to their types frequencies (e.g. 50% of bears, 50% of trolls, 50% montreal, 50% cops => 4*50% animals, etc.)
           for (int j = 0; j < nb_animals_remaining; ++j) {
             // getting an id of the max of a table is very trivial
-            int id = _FindIdOfBiggestNumber (recap_frequencies, 0, 8 - 1);
+            int id = _FindIdOfBiggestNumber (recap_frequencies, 0, (int)BearType.COUNT - 1);
             // and insert it in the result
             recap_frequencies [id]--;
             recap_count [id]++;
           }
           // same for trolls
           for (int j = 0; j < nb_troll; ++j) {
-            int id = _FindIdOfBiggestNumber (recap_frequencies, 8, recap_frequencies.Length - 1);
+            int id = _FindIdOfBiggestNumber (recap_frequencies, (int)BearType.COUNT, recap_frequencies.Length - 1);
             recap_frequencies [id]--;
             recap_count [id]++;
           }
@@ -298,13 +297,13 @@ namespace valdaria
             for (int j = 0; j < recap_count.Length; ++j) {
               if (r < recap_count [j]) {
                 recap_count [j]--;
-                if (j < 8) {
+                if (j < (int)BearType.COUNT) {
                   Bear bear = new Bear ();
                   bear.SetType ((BearType)j);
                   creature = bear;
                 } else {
                   Troll troll = new Troll ();
-                  troll.SetType ((TrollType)(j - 8));
+                  troll.SetType ((TrollType)(j - (int)BearType.COUNT));
                   creature = troll;
                 }
                 break;
@@ -319,7 +318,7 @@ namespace valdaria
             // fresh times.
             int pass = 50;
             do {
-              creature.Zone = (Zone)fgMath.RangeRand (0, 3);
+              creature.Zone = (Zone)fgMath.RangeRand (0, (int)Zone.NB_ZONES - 1);
               creature.Location = fgMath.RangeRand (0, Spawnable.LOCATIONS_PER_ZONE - 1);
               is_loc_empty = true;
               List<Spawnable> list_to_check = ListZone [(int)creature.Zone];
@@ -370,7 +369,7 @@ namespace valdaria
             ListZone [(int)initial_zone].Remove (b);
             var new_zone = initial_zone;
             while (new_zone == initial_zone)
-              new_zone = (Zone)fgMath.RangeRand (0, 3);
+              new_zone = (Zone)fgMath.RangeRand (0, (int)Zone.NB_ZONES - 1);
             b.LostBearZone = new_zone;
             int sortable_id = 0;
             // Inserts after equal spawn times, which keeps the zone list sorted.
@@ -389,11 +388,11 @@ namespace valdaria
     // might be useful in any game to get a [mean] of how many animals will be populated over an entire level
     int _EstimateAnimalsSpawnedInPeriod (SpawnerConfigState begin, SpawnerConfigState end, Difficulty dif)
     {
-      // Difficulty 0 uses the normal periods; any other value uses the Hard ones.
-      float b_amin = (int)dif == 0 ? begin.SpawnPeriodMin : begin.SpawnPeriodMinHard;
-      float e_amin = (int)dif == 0 ? end.SpawnPeriodMin : end.SpawnPeriodMinHard;
-      float b_amax = (int)dif == 0 ? begin.SpawnPeriodMax : begin.SpawnPeriodMaxHard;
-      float e_amax = (int)dif == 0 ? end.SpawnPeriodMax : end.SpawnPeriodMaxHard;
+      // NORMAL uses the normal periods; any other difficulty uses the Hard ones.
+      float b_amin = dif == Difficulty.NORMAL ? begin.SpawnPeriodMin : begin.SpawnPeriodMinHard;
+      float e_amin = dif == Difficulty.NORMAL ? end.SpawnPeriodMin : end.SpawnPeriodMinHard;
+      float b_amax = dif == Difficulty.NORMAL ? begin.SpawnPeriodMax : begin.SpawnPeriodMaxHard;
+      float e_amax = dif == Difficulty.NORMAL ? end.SpawnPeriodMax : end.SpawnPeriodMaxHard;
       // Count = length / mean period, rounded. For example, 120 s with min 2 and max 4 gives 40,
       // and averaged with an end count of 20 this gives 30.
       int nb_start = (int)(Globals.LevelLength / ((b_amin + b_amax) * 0.5f) + 0.5f);
