@@ -210,7 +210,7 @@ namespace tests
                 Advance(0.1f);
                 if (fgInterface.Get.IsAnyDialogOpen())
                     continue;
-                for (int z = 0; z < 4; ++z)
+                for (int z = 0; z < (int)Zone.NB_ZONES; ++z)
                 {
                     Spawnable s = Spawner.Get.ListZone[z]
                         .Where(c => c.State == SpawnableState.VISIBLE || c.State == SpawnableState.SPAWN_IN)

@@ -104,8 +104,8 @@ namespace tests
 
                 // the level's own plan spreads the creatures over the four zones and three spots
                 Assert.True(Spawner.Get.List.Count > 10);
-                Assert.Equal(4, Spawner.Get.List.Select(s => s.Zone).Distinct().Count());
-                Assert.Equal(3, Spawner.Get.List.Select(s => s.Location).Distinct().Count());
+                Assert.Equal((int)Zone.NB_ZONES, Spawner.Get.List.Select(s => s.Zone).Distinct().Count());
+                Assert.Equal(Spawnable.LOCATIONS_PER_ZONE, Spawner.Get.List.Select(s => s.Location).Distinct().Count());
 
                 Spawner.Get.Clear();
                 Bear fed = Add(new Bear(BearType.NORMAL), Zone.NORTH, 0, 0.1f);

@@ -256,7 +256,7 @@ namespace tests
             b.SetIndexVal(5, 0f);
             b.SetIndexVal(12, 1f);
             b.SetIndexVal(17, 0.6f);
-            b.SetIndexVal(18, 5f);
+            b.SetIndexVal(SpawnerConfigState.NbIndexedVals, 5f);
 
             SpawnerConfigState m = SpawnerConfigState.Interpolate(0.25f, a, b);
             Assert.Equal(0.2f + (2f - 0.2f) * 0.25f, m.SpawnPeriodMin, 4);
@@ -264,7 +264,7 @@ namespace tests
             Assert.Equal(0.5f * 0.75f, m.BearTypeFrequency[(int)BearType.NORMAL], 4);
             Assert.Equal(0.2f + 0.4f * 0.25f, m.GetIndexVal(17), 4);
             Assert.Equal(m.TrollTypeFrequency[(int)TrollType.KING], m.GetIndexVal(17));
-            Assert.Equal(0f, m.GetIndexVal(18));
+            Assert.Equal(0f, m.GetIndexVal(SpawnerConfigState.NbIndexedVals));
             Assert.Equal("BearFreq LOST_BEAR", SpawnerConfigState.GetIndexValName(11));
         }
 
